@@ -1,0 +1,8 @@
+/// <summary>
+/// ProfileStats is 0 and is the value of an unset field.
+/// </summary>
+public enum AchievementsScreenBackTransition
+{
+	ProfileStats,
+	Aftermatch
+}

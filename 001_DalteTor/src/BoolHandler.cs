@@ -1,0 +1,4 @@
+/// <summary>
+/// Bool handler.
+/// </summary>
+public delegate void BoolHandler(bool val);

@@ -1,0 +1,10 @@
+namespace Facebook {
+    /// <summary>
+    /// internal: visible only inside this assembly.
+    /// </summary>
+    internal enum HttpRequestType {
+        GET,
+        POST,
+        DELETE
+    }
+}

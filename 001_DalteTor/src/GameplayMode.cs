@@ -1,0 +1,9 @@
+/// <summary>
+/// Normal is 0 and is the value of an unset field.
+/// </summary>
+public enum GameplayMode
+{
+	Normal,
+	Quickplay,
+	Random
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Left is 0 and is the value of an unset field.
+/// </summary>
+public enum GestureHorizontalDirection
+{
+	Left,
+	Right
+}

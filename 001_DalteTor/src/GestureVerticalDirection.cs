@@ -1,0 +1,8 @@
+/// <summary>
+/// Up is 0 and is the value of an unset field.
+/// </summary>
+public enum GestureVerticalDirection
+{
+	Up,
+	Down
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Object handler.
+/// </summary>
+public delegate void ObjectHandler(object sender);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Same signature as VoidHandler, but the two delegate types are not interchangeable.
+/// </summary>
+public delegate void PauseHandler();

@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections;
+using System.Diagnostics;
+
+//Timeout before loading the next stage. This version allows several splash screens to run and also checks to see if the application is already opened.
+public class SplashScreenTimeout : MonoBehaviour {
+
+	public string nextScreen = string.Empty;
+	public float timeout = 2.5f;
+
+	void Start()
+	{	
+		// Quit if the current process object is found in the list of running processes
+		Process currentProcess = Process.GetCurrentProcess();
+		Process[] instances = Process.GetProcesses();
+		bool isRunning = false;
+		for (int i = 0; i < instances.Length; ++i)
+		{
+			if ((object)instances[i] == (object)currentProcess)
+			{
+				isRunning = true;
+				break;
+			}
+		}
+		if (isRunning) { Application.Quit(); }
+		
+        // After the timeout the next scene loads; if nextScreen is empty, this screen stays.
+        StartCoroutine(ChangeScene());
+	}
+
+    IEnumerator ChangeScene()
+    {
+        yield return new WaitForSeconds(timeout);
+		if(!System.String.IsNullOrEmpty(nextScreen))
+		{
+        	Application.LoadLevel(nextScreen);
+		}
+    }
+
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// UI handler.
+/// </summary>
+public delegate void UIHandler(object sender);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Void handler.
+/// </summary>
+ public delegate void VoidHandler();
