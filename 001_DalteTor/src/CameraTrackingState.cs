@@ -6,5 +6,7 @@ public enum CameraTrackingState
 	Started,
 	NotFound,
 	Busy,
-	UnknownFailure
+	UnknownFailure,
+	Initialized = Started,
+	Normal = Started
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public delegate void PauseHandler();
-
 /// <summary>
 /// Owns game-time delta and pause state; gameplay objects read DeltaTime so they freeze while
 /// paused.

@@ -50,7 +50,7 @@ public class SaveHelper
 		
 		//This is an extra step just to make sure the order of save/loading the
 		//game data is always static
-		if (len > 6)
+		if (len >= 6)
 		{
 			ProfileVersion = reader.ReadInt32();
 			ProfileAchievementsVersion = reader.ReadInt32();
