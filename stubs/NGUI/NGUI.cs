@@ -3,7 +3,7 @@
 // over time, and NGUITools adds children and finds parents.
 using UnityEngine;
 
-public class UIWidget : MonoBehaviour
+public partial class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
     public int depth;
@@ -22,48 +22,48 @@ public class UIWidget : MonoBehaviour
     }
 }
 
-public class UILabel : UIWidget
+public partial class UILabel : UIWidget
 {
     public string text = string.Empty;
 }
 
-public class UISprite : UIWidget
+public partial class UISprite : UIWidget
 {
     public string spriteName = string.Empty;
 }
 
-public class UISlicedSprite : UISprite
+public partial class UISlicedSprite : UISprite
 {
 }
 
-public class UIFilledSprite : UISprite
+public partial class UIFilledSprite : UISprite
 {
     public float fillAmount = 1f;
 }
 
-public class UITexture : UIWidget
+public partial class UITexture : UIWidget
 {
     public Texture mainTexture;
 }
 
-public class UIPanel : MonoBehaviour
+public partial class UIPanel : MonoBehaviour
 {
     public void Refresh()
     {
     }
 }
 
-public class UIRoot : MonoBehaviour
+public partial class UIRoot : MonoBehaviour
 {
 }
 
-public class UIAnchor : MonoBehaviour
+public partial class UIAnchor : MonoBehaviour
 {
     public Camera uiCamera;
     public UIPanel panelContainer;
 }
 
-public class UIStretch : MonoBehaviour
+public partial class UIStretch : MonoBehaviour
 {
     public Camera uiCamera;
 
@@ -72,7 +72,7 @@ public class UIStretch : MonoBehaviour
     }
 }
 
-public class UIDraggablePanel : MonoBehaviour
+public partial class UIDraggablePanel : MonoBehaviour
 {
     public void MoveRelative(Vector3 relative)
     {
@@ -84,7 +84,7 @@ public class UIDraggablePanel : MonoBehaviour
 /// Text entry: the host types into text; Submit sends OnSubmit to the event receiver, as NGUI does on
 /// Return.
 /// </summary>
-public class UIInput : MonoBehaviour
+public partial class UIInput : MonoBehaviour
 {
     public string text = string.Empty;
     public bool selected;
@@ -98,7 +98,7 @@ public class UIInput : MonoBehaviour
     }
 }
 
-public abstract class UITweener : MonoBehaviour
+public abstract partial class UITweener : MonoBehaviour
 {
     public enum Style
     {
@@ -134,7 +134,7 @@ public abstract class UITweener : MonoBehaviour
     }
 }
 
-public class TweenScale : UITweener
+public partial class TweenScale : UITweener
 {
     public Vector3 from = Vector3.one;
     public Vector3 to = Vector3.one;
@@ -145,7 +145,7 @@ public class TweenScale : UITweener
     }
 }
 
-public class TweenColor : UITweener
+public partial class TweenColor : UITweener
 {
     public Color from = Color.white;
     public Color to = Color.white;
@@ -171,7 +171,7 @@ public class TweenColor : UITweener
     }
 }
 
-public static class NGUITools
+public static partial class NGUITools
 {
     /// <summary>
     /// A copy of prefab under parent, keeping the prefab's local position, rotation and scale.

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public static class Engine
+    public static partial class Engine
     {
         private static readonly List<GameObject> gameObjects = new List<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Vector2
+    public partial struct Vector2
     {
         public float x;
         public float y;
@@ -34,7 +34,7 @@ namespace UnityEngine
         public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
-    public struct Vector3
+    public partial struct Vector3
     {
         public float x;
         public float y;
@@ -96,7 +96,7 @@ namespace UnityEngine
         public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
-    public struct Quaternion
+    public partial struct Quaternion
     {
         public float x;
         public float y;
@@ -176,7 +176,7 @@ namespace UnityEngine
         }
     }
 
-    public struct Color
+    public partial struct Color
     {
         public float r;
         public float g;
@@ -217,7 +217,7 @@ namespace UnityEngine
         public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
-    public struct Rect
+    public partial struct Rect
     {
         public float x;
         public float y;
@@ -238,7 +238,7 @@ namespace UnityEngine
         }
     }
 
-    public struct Bounds
+    public partial struct Bounds
     {
         public Vector3 center;
         public Vector3 extents;
@@ -268,7 +268,7 @@ namespace UnityEngine
         }
     }
 
-    public struct Ray
+    public partial struct Ray
     {
         public Vector3 origin;
         public Vector3 direction;
@@ -285,7 +285,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Mathf
+    public static partial class Mathf
     {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
@@ -325,7 +325,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Random
+    public static partial class Random
     {
         private static System.Random random = new System.Random();
 

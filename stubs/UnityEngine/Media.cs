@@ -4,12 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AudioClip : Object
+    public partial class AudioClip : Object
     {
         public float length;
     }
 
-    public class AudioSource : Behaviour
+    public partial class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
@@ -78,17 +78,17 @@ namespace UnityEngine
         }
     }
 
-    public class AudioListener : Behaviour
+    public partial class AudioListener : Behaviour
     {
     }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public int width;
         public int height;
     }
 
-    public class Shader : Object
+    public partial class Shader : Object
     {
         public static Shader Find(string name)
         {
@@ -98,7 +98,7 @@ namespace UnityEngine
         }
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
@@ -131,7 +131,7 @@ namespace UnityEngine
         public Color GetColor(string propertyName) { Color value; return colors.TryGetValue(propertyName, out value) ? value : Color.white; }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         public bool enabled = true;
         public Material sharedMaterial;
@@ -165,15 +165,15 @@ namespace UnityEngine
         private bool ownMaterial;
     }
 
-    public class MeshFilter : Component
+    public partial class MeshFilter : Component
     {
     }
 
-    public class MeshRenderer : Renderer
+    public partial class MeshRenderer : Renderer
     {
     }
 
-    public class GUIText : Behaviour
+    public partial class GUIText : Behaviour
     {
         public string text;
     }

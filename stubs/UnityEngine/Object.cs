@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         internal bool destroyed;
         internal bool destroyPending;
@@ -140,13 +140,13 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
+    public sealed partial class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) {}
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
+    public sealed partial class RequireComponent : Attribute
     {
         public Type m_Type0;
 
@@ -157,11 +157,11 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute {}
+    public sealed partial class ExecuteInEditMode : Attribute {}
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute {}
+    public sealed partial class SerializeField : Attribute {}
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute {}
+    public sealed partial class HideInInspector : Attribute {}
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public partial class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
@@ -16,7 +16,7 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider : Collider
+    public partial class BoxCollider : Collider
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
@@ -32,19 +32,19 @@ namespace UnityEngine
         }
     }
 
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public bool isKinematic;
     }
 
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
 
@@ -171,7 +171,7 @@ namespace UnityEngine
         }
     }
 
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public int cullingMask = -1;
         public bool orthographic = true;

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public static class Time
+    public static partial class Time
     {
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
@@ -57,7 +57,7 @@ namespace UnityEngine
         Canceled
     }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -69,7 +69,7 @@ namespace UnityEngine
     /// The host sets what happens in the next frame (Press, Release, mouse, touches); the "down" and
     /// "up" edges last one frame.
     /// </summary>
-    public static class Input
+    public static partial class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
@@ -136,7 +136,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width = 1920;
         public static int height = 1080;
@@ -161,7 +161,7 @@ namespace UnityEngine
         LinuxPlayer = 13
     }
 
-    public static class Application
+    public static partial class Application
     {
         /// <summary>
         /// The setting that moves the saved data (the profiles): the folder it names, else DalteTor in
@@ -226,7 +226,7 @@ namespace UnityEngine
         }
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static void Log(object message)
         {
