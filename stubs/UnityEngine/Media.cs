@@ -173,6 +173,10 @@ namespace UnityEngine
     {
     }
 
+    public partial class SkinnedMeshRenderer : Renderer
+    {
+    }
+
     public partial class GUIText : Behaviour
     {
         public string text;
