@@ -2,8 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the menu controls: turns Awake and Start into OnControlAwake and OnControlStart, and
-/// holds focus, which a UIFocusGroup keeps to one control at a time.
+/// holds focus, which a UIFocusGroup keeps to one control at a time. Controls start before the
+/// screens, which then set their values.
 /// </summary>
+[DefaultExecutionOrder(-100)]
 public class UIControl : MonoBehaviour
 {
 	public UIFocusGroup focusGroup;

@@ -142,8 +142,12 @@ namespace UnityEngine
             }
         }
 
-        private static IEnumerable<MonoBehaviour> LiveBehaviours()
+        /// <summary>
+        /// In scene order, except that a lower DefaultExecutionOrder goes first.
+        /// </summary>
+        private static List<MonoBehaviour> LiveBehaviours()
         {
+            List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
             foreach (GameObject go in LiveGameObjects())
             {
                 foreach (Component component in go.components.ToArray())
@@ -151,10 +155,25 @@ namespace UnityEngine
                     MonoBehaviour behaviour = component as MonoBehaviour;
                     if (behaviour != null && !behaviour.destroyed && behaviour.enabled && go.activeInHierarchy)
                     {
-                        yield return behaviour;
+                        behaviours.Add(behaviour);
                     }
                 }
             }
+            MonoBehaviour[] ordered = behaviours.ToArray();
+            int[] keys = Array.ConvertAll(ordered, b => ExecutionOrder(b.GetType()));
+            int[] positions = new int[ordered.Length];
+            for (int i = 0; i < positions.Length; i++)
+            {
+                positions[i] = i;
+            }
+            Array.Sort(positions, (a, b) => keys[a] != keys[b] ? keys[a].CompareTo(keys[b]) : a.CompareTo(b));
+            return new List<MonoBehaviour>(Array.ConvertAll(positions, i => ordered[i]));
+        }
+
+        private static int ExecutionOrder(Type type)
+        {
+            DefaultExecutionOrder order = (DefaultExecutionOrder)Attribute.GetCustomAttribute(type, typeof(DefaultExecutionOrder), true);
+            return order == null ? 0 : order.order;
         }
 
         internal static void CollectTree(GameObject go, List<GameObject> tree)
