@@ -178,6 +178,25 @@ namespace UnityEngine
         public float orthographicSize = 1f;
         public float fieldOfView = 60f;
 
+        /// <summary>
+        /// The first enabled camera tagged MainCamera.
+        /// </summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (Object obj in Engine.LiveObjectsOfType(typeof(Camera)))
+                {
+                    Camera camera = (Camera)obj;
+                    if (camera.enabled && camera.CompareTag("MainCamera"))
+                    {
+                        return camera;
+                    }
+                }
+                return null;
+            }
+        }
+
         private float WorldPerPixel
         {
             get { return 2f * orthographicSize / Screen.height; }
