@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BeatPlacer;
+using Data = BeatPlacer.Data;
 using Gameplay;
 using UnityEngine;
 

@@ -56,6 +56,7 @@ namespace UnityEngine
                 || c.wait is WaitForSeconds && Time.time >= c.resumeTime
                 || c.wait is Coroutine && ((Coroutine)c.wait).done);
             Broadcast("LateUpdate");
+            Broadcast("OnGUI");
             AudioSource.Advance(deltaTime);
             Resume(c => c.wait is WaitForEndOfFrame);
             EndOfFrame();
@@ -100,7 +101,7 @@ namespace UnityEngine
             List<GameObject> tree = new List<GameObject>();
             CollectTree(inactiveRoot, tree);
             gameObjects.RemoveAll(tree.Contains);
-            inactiveRoot.active = true;
+            inactiveRoot.selfActive = true;
             return inactiveRoot;
         }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool keepOnLoad;
-        internal bool active = true;
+        internal bool selfActive = true;
 
         public string tag = "Untagged";
         public int layer;
@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public bool activeSelf
         {
-            get { return active; }
+            get { return selfActive; }
         }
 
         public bool activeInHierarchy
@@ -49,20 +49,20 @@ namespace UnityEngine
             get
             {
                 Transform parent = transform.parent;
-                return active && !destroyed && (parent == null || parent.gameObject.activeInHierarchy);
+                return selfActive && !destroyed && (parent == null || parent.gameObject.activeInHierarchy);
             }
         }
 
         public void SetActive(bool value)
         {
-            if (active == value)
+            if (selfActive == value)
             {
                 return;
             }
             List<GameObject> tree = new List<GameObject>();
             Engine.CollectTree(this, tree);
             List<bool> before = tree.ConvertAll(go => go.activeInHierarchy);
-            active = value;
+            selfActive = value;
             for (int i = 0; i < tree.Count; i++)
             {
                 if (tree[i].activeInHierarchy != before[i])
