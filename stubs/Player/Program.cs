@@ -82,5 +82,6 @@ public static class FirstScene
         new GameObject("ApplicationState").AddComponent<ApplicationState>();
         new GameObject("TrackingManager").AddComponent<TrackingManager>();
         new GameObject("SplashScreen").AddComponent<SplashScreen>();
+        new GameObject("AchievementManager").AddComponent<AchievementManager>();
     }
 }
