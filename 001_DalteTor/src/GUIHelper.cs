@@ -34,8 +34,7 @@ public class GUIHelper
                 }
                 else
                 {
-                    names.RemoveAt(0);
-                    foundObject = FindGameObjectByName(child, names);
+                    foundObject = FindGameObjectByName(child, names.GetRange(1, names.Count - 1));
                 }
             }
             else
@@ -78,8 +77,7 @@ public class GUIHelper
                 }
                 else
                 {
-                    names.RemoveAt(0);
-                    foundObject = FindWidgetByName<T>(child, names);
+                    foundObject = FindWidgetByName<T>(child, names.GetRange(1, names.Count - 1));
                 }
             }
             else

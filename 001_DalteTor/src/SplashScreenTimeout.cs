@@ -10,13 +10,13 @@ public class SplashScreenTimeout : MonoBehaviour {
 
 	void Start()
 	{	
-		// Quit if the current process object is found in the list of running processes
+		// Quit if another process with this one's name is running
 		Process currentProcess = Process.GetCurrentProcess();
-		Process[] instances = Process.GetProcesses();
+		Process[] instances = Process.GetProcessesByName(currentProcess.ProcessName);
 		bool isRunning = false;
 		for (int i = 0; i < instances.Length; ++i)
 		{
-			if ((object)instances[i] == (object)currentProcess)
+			if (instances[i].Id != currentProcess.Id)
 			{
 				isRunning = true;
 				break;

@@ -24,11 +24,3 @@ namespace DalteTor.Net.Interop.Native.Types
     {
     }
 }
-
-namespace DalteTor.Net.GestureRecognition
-{
-    /// <summary>Namespace holder.</summary>
-    public static class GestureRecognitionNamespace
-    {
-    }
-}
