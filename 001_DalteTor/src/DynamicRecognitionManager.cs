@@ -202,6 +202,7 @@ public class DynamicRecognitionManager : MonoBehaviour {
         CheckForPause();
         CheckForBackPose();
         this.CheckForGestures();
+        this.CheckForCalorieBurn();
 
         if(gutLabelComponentDebug != null)gutLabelComponentDebug.text = DEBUG_TEXT_FAIL;
         if(guiLabelComponent != null)guiLabelComponent.text = RETURN_TEXT;

@@ -82,6 +82,11 @@ public class InputTest : MonoBehaviour {
 				l_swipeData.Add(new SwipeData(Time.timeSinceLevelLoad,Input.touches[i].position));
 				l_touch.Add(Input.touches[i]);	
 			} 
+			else
+			{
+				int kept = l_touch.FindIndex(t => t.fingerId == Input.touches[i].fingerId);
+				if (kept >= 0) l_touch[kept] = Input.touches[i];
+			}
 		}
 
 		int index = 0;
@@ -109,6 +114,9 @@ public class InputTest : MonoBehaviour {
 		{						
 			if(l_touch[i].phase.Equals(TouchPhase.Moved))
 			{				
+				SwipeData swipe = l_swipeData[i];
+				swipe.totalPosition += l_touch[i].deltaPosition;
+				l_swipeData[i] = swipe;
 			}
 		}
 
@@ -160,10 +168,6 @@ public class InputTest : MonoBehaviour {
 					inputResult = InputResult.None;
 				}
 			} 
-			else 
-			{
-				inputResult = InputResult.None;
-			}
 		}
 	}
 

@@ -43,12 +43,9 @@ public class PunchDatabase : Singleton<PunchDatabase>
 
     public void StartNewPunchSave(BeatAction action, PunchHeaderEntry headerEntry, BufferedTrackingSerialisation trackingBuffer)
     {
-        // Changing action closes the previous file. Recording the same action again reopens its
-        // file in append mode, adding a new record.
-        if (action != lastSaveAction)
-        {
-            EndSavePunch();
-        }
+        // Any open save is closed first. Recording the same action again reopens its file in
+        // append mode, adding a new record.
+        EndSavePunch();
         saveFileStream = new FileStream(GetSaveFileForAction(action), FileMode.Append, FileAccess.Write);
         binaryWriter = new BinaryWriter(saveFileStream);
 

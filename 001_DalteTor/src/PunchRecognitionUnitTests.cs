@@ -208,6 +208,7 @@ public class PunchRecognitionUnitTests : SkeletonJointProvider
     {
         if (currentPunchInfoList != null)
         {
+            UpdateTestResults();
             // With testSpecificCase the index never advances, so the chosen punch repeats and the
             // action never changes.
             if (!testSpecificCase)
