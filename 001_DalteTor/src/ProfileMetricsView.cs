@@ -138,11 +138,10 @@ public class ProfileMetricsView : MonoBehaviour
         UIPopupScrollList heightBox = GUIHelper.FindWidgetByName<UIPopupScrollList>(transform, "ComboBox_Height/Popup List");
         if (heightBox != null)
         {
-            // Cuts at the last "m", so "1.75m" parses as 1.75 and becomes 175 cm; the cast
-            // truncates, so 1.75f might yield 174.
+            // Cuts at the last "m", so "1.75m" parses as 1.75 and becomes 175 cm.
             string heightVal = heightBox.selection.Substring(0, heightBox.selection.LastIndexOf("m"));
             float h = float.Parse(heightVal);
-            return (int)(h * 100); // m to cm
+            return Mathf.RoundToInt(h * 100); // m to cm
         }
 
         return 160;

@@ -75,6 +75,7 @@ public class ProfileSelectOverlay : MonoBehaviour
 			
 			if(popupTimer < 0.0f)
 			{
+				popupScreenShowing = false;
 				GoToMainMenu();
 			}
 			else if(popupYesLabel != null)

@@ -144,7 +144,7 @@ public class ProfileSelectScript : MenuScreenBase {
 			UILabel timeLabel = GUIHelper.FindWidgetByName<UILabel>(profileBox.transform, "Label_Time");
 			if(timeLabel != null)
 			{
-				float totalSeconds = profile.GetTotalPlayTime();
+				double totalSeconds = profile.GetTotalPlayTime();
 				TimeSpan span = TimeSpan.FromSeconds(totalSeconds);
 				// Only hours and minutes are shown. Whole days are dropped, so 25 hours of play
 				// shows as "01:00".

@@ -185,9 +185,7 @@ public class ProfileStatsScreen : MenuScreenBase {
 		if (achievementsButtonBox != null) {
 			achievementsButtonBox.OnPressed += this.OnChangeTab;
 		}
-		// Looks up "AchievementsTab" again, so this handler is added to the same box a second
-		// time; Start adds a further one.
-		UISelectableBox profileSelectButtonBox = this.FindWidgetByName<UISelectableBox>(this.transform, "AchievementsTab");
+		UISelectableBox profileSelectButtonBox = this.FindWidgetByName<UISelectableBox>(this.transform, "ProfileStatsTab");
 		if (profileSelectButtonBox != null) {
 			profileSelectButtonBox.OnPressed += this.OnChangeTab;
 		}
