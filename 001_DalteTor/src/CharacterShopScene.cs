@@ -740,7 +740,7 @@ public class CharacterShopScene : ShopScene
 						persistantScene.ShowMessage(messageTypes.boughtTrue);
 						Singleton<ProfileManager>.Instance.SaveActiveProfile();
 						
-						if (Singleton<ProfileManager>.Instance.ActiveProfile.Facebook.IsRegistered)
+						if (Singleton<ProfileManager>.Instance.ActiveProfile.Facebook.IsRegistered && Singleton<ProfileManager>.Instance.ActiveProfile.Facebook.PostShopItems)
 						{
 							FacebookBB.MagicToken = Singleton<ProfileManager>.Instance.ActiveProfile.Facebook.AccessToken;
 							
@@ -875,7 +875,7 @@ public class CharacterShopScene : ShopScene
 		
 		
 		//Lights On or Off depending on if the character is hard costumed or not
-		costumeHandler.currentCostumeSelected.ID = costumeHandler.GetMaterialWornID(currentThemeSelected.ID);
+		costumeHandler.currentCostumeSelected = costumeHandler.GetCostumeData(costumeHandler.GetMaterialWornID(currentThemeSelected.ID));
 		if (Singleton<ProfileManager>.Instance.ActiveProfile.IsItemUnlocked(costumeHandler.GetMaterialWornID(currentThemeSelected.ID)))
 		{
 			TurnLightsOn();

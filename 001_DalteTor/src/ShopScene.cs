@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameStateManagement;
 
 /// <summary>
 /// Shop menu with a character tab and a venue tab, a coin balance that counts down, and a shared

@@ -137,7 +137,8 @@ namespace UnityEngine
         public Material sharedMaterial;
 
         /// <summary>
-        /// As in the engine, the first read gives this renderer its own copy of the shared material.
+        /// As in the engine, the first read gives this renderer its own copy of the shared material,
+        /// its name ending in " (Instance)".
         /// </summary>
         public Material material
         {
@@ -150,15 +151,16 @@ namespace UnityEngine
                 }
                 else if (!ownMaterial)
                 {
-                    sharedMaterial = new Material(sharedMaterial);
+                    sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
                     ownMaterial = true;
                 }
                 return sharedMaterial;
             }
             set
             {
+                // An assigned material is not this renderer's own copy until it is read back.
+                ownMaterial = ownMaterial && value == sharedMaterial;
                 sharedMaterial = value;
-                ownMaterial = true;
             }
         }
 

@@ -65,7 +65,8 @@ public class EffectTests : EngineTest
         SpotlightMovement spot = new GameObject("Spot").AddComponent<SpotlightMovement>();
         GameObject laser = new GameObject("Laser", typeof(LAZORSCRIPT));
         GameObject equaliser = new GameObject("Speaker", typeof(MeshRenderer), typeof(AudioSource));
-        Material columns = equaliser.renderer.material = ShaderMaterial("_Equlizer_1");
+        equaliser.renderer.material = ShaderMaterial("_Equlizer_1");
+        Material columns = equaliser.renderer.material;
         equaliser.AddComponent<EqualiserScript>().musicPlaying = equaliser.audio;
         GameObject smoke = new GameObject("Smoke", typeof(ParticleSystem), typeof(ParticleEmitter), typeof(ParticleSystemPause));
         ParticleSystem sparks = Child(smoke, "Sparks", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
