@@ -55,7 +55,7 @@ namespace UnityEngine
 
     public partial class Behaviour : Component
     {
-        private bool isEnabled = true;
+        internal bool isEnabled = true;
 
         public bool enabled
         {
@@ -75,6 +75,7 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        internal bool onEnableSent;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -156,7 +157,7 @@ namespace UnityEngine
             set
             {
                 Vector3 world = position;
-                SetParentKeepLocal(value);
+                Engine.ChangeActivity(gameObject, () => SetParentKeepLocal(value));
                 position = world;
             }
         }

@@ -269,7 +269,26 @@ namespace UnityEngine
                 Call(behaviour, "Awake", null);
                 if (behaviour.enabled && !behaviour.destroyed)
                 {
-                    Call(behaviour, "OnEnable", null);
+                    SendEnabled(behaviour, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Runs a change of active state or parent, then tells the scripts of each object below go
+        /// whose activeInHierarchy it changed.
+        /// </summary>
+        internal static void ChangeActivity(GameObject go, Action change)
+        {
+            List<GameObject> tree = new List<GameObject>();
+            CollectTree(go, tree);
+            List<bool> before = tree.ConvertAll(g => g.activeInHierarchy);
+            change();
+            for (int i = 0; i < tree.Count; i++)
+            {
+                if (tree[i].activeInHierarchy != before[i])
+                {
+                    ActiveChanged(tree[i], !before[i]);
                 }
             }
         }
@@ -289,7 +308,7 @@ namespace UnityEngine
                 }
                 else if (behaviour.enabled && behaviour.awoken)
                 {
-                    Call(behaviour, nowActive ? "OnEnable" : "OnDisable", null);
+                    SendEnabled(behaviour, nowActive);
                     if (!nowActive)
                     {
                         StopCoroutines(behaviour, null);
@@ -303,7 +322,20 @@ namespace UnityEngine
             MonoBehaviour mono = behaviour as MonoBehaviour;
             if (mono != null && mono.awoken && !mono.destroyed && mono.gameObject.activeInHierarchy)
             {
-                Call(mono, enabled ? "OnEnable" : "OnDisable", null);
+                SendEnabled(mono, enabled);
+            }
+        }
+
+        /// <summary>
+        /// OnEnable and OnDisable alternate: a script already enabled (say by an Awake that switched
+        /// its object on while its parent was being activated) is not told again.
+        /// </summary>
+        private static void SendEnabled(MonoBehaviour behaviour, bool enabled)
+        {
+            if (behaviour.onEnableSent != enabled)
+            {
+                behaviour.onEnableSent = enabled;
+                Call(behaviour, enabled ? "OnEnable" : "OnDisable", null);
             }
         }
 
@@ -423,10 +455,7 @@ namespace UnityEngine
             MonoBehaviour behaviour = component as MonoBehaviour;
             if (behaviour != null && behaviour.awoken && !behaviour.destroyed)
             {
-                if (active && behaviour.enabled)
-                {
-                    Call(behaviour, "OnDisable", null);
-                }
+                SendEnabled(behaviour, false);
                 Call(behaviour, "OnDestroy", null);
                 StopCoroutines(behaviour, null);
             }
@@ -575,6 +604,10 @@ namespace UnityEngine
         private static void CopyFields(Object source, Object target, Dictionary<Object, Object> map)
         {
             Assembly engine = typeof(Engine).Assembly;
+            if (source is Behaviour)
+            {
+                ((Behaviour)target).isEnabled = ((Behaviour)source).isEnabled;
+            }
             for (Type type = source.GetType(); type != typeof(Component) && type != typeof(MonoBehaviour); type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

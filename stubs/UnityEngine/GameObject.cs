@@ -59,17 +59,7 @@ namespace UnityEngine
             {
                 return;
             }
-            List<GameObject> tree = new List<GameObject>();
-            Engine.CollectTree(this, tree);
-            List<bool> before = tree.ConvertAll(go => go.activeInHierarchy);
-            selfActive = value;
-            for (int i = 0; i < tree.Count; i++)
-            {
-                if (tree[i].activeInHierarchy != before[i])
-                {
-                    Engine.ActiveChanged(tree[i], !before[i]);
-                }
-            }
+            Engine.ChangeActivity(this, () => selfActive = value);
         }
 
         public bool CompareTag(string tag)
