@@ -138,6 +138,7 @@ public class AftermatchReportScreen : MenuScreenBase
         {
             headerLabel.text = "You Have Lost The Match";
         }
+        CheckForAchievementsWithStars();
     }
 	
     /// <summary>

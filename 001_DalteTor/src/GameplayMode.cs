@@ -5,5 +5,7 @@ public enum GameplayMode
 {
 	Normal,
 	Quickplay,
-	Random
+	Random,
+	Arcade = Normal,
+	Workout = Normal
 }

@@ -125,7 +125,7 @@ namespace Gameplay
 					if(beatChanged)
 					{
 						// First toggle off old
-						if(currentBeatAction != BeatAction.Rest)
+						if(currentBeatAction != BeatAction.Unknown)
 						{
 							// The old object is hidden only when the new beat is not Rest; on Rest
 							// the previous object stays as it is.
@@ -181,7 +181,7 @@ namespace Gameplay
 		{
 			// Register missed beat at end of beat
 			// User hasn't touched beat yet
-			if(currentBeatAction != BeatAction.Rest && !registeredPunchThisBeat)
+			if(currentBeatAction != BeatAction.Unknown && !registeredPunchThisBeat)
 			{
 				// Missed is counted before the action is replaced, so it refers to the beat that
 				// just ended.

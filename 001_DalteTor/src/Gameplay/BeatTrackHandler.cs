@@ -567,8 +567,8 @@ namespace Gameplay
 
                 introTextObj = pan.transform.FindChild("IntroTextParent").gameObject;
 
-                GUIHelper.FindWidgetByName<UILabel>(guiObject.transform, "IntroTextParent/SongArtist").text = songRef[Singleton<GameManager>.Instance.CurrentTrackIDString];
-                GUIHelper.FindWidgetByName<UILabel>(guiObject.transform, "IntroTextParent/SongName").text = artistRef[Singleton<GameManager>.Instance.CurrentTrackIDString];
+                GUIHelper.FindWidgetByName<UILabel>(guiObject.transform, "IntroTextParent/SongArtist").text = artistRef[Singleton<GameManager>.Instance.CurrentTrackIDString];
+                GUIHelper.FindWidgetByName<UILabel>(guiObject.transform, "IntroTextParent/SongName").text = songRef[Singleton<GameManager>.Instance.CurrentTrackIDString];
                 GUIHelper.FindWidgetByName<UILabel>(guiObject.transform, "IntroTextParent/ResistanceMode").text = "Resistance Level: " + resistanceNumToString[Singleton<ProfileManager>.Instance.ActiveProfile.Options.ResistanceLevel];
                 GUIHelper.FindWidgetByName<UILabel>(guiObject.transform, "IntroTextParent/WorkoutMode").text = "Workout Mode: " + Singleton<GameManager>.Instance.CurrentWorkoutMode.ToString();
                 AddCaloriesBurnt(0.0f);
@@ -1314,9 +1314,7 @@ namespace Gameplay
 
                 if (Random.value >= 0.5f)  //50% chance of one, 50% chance of the other            //this is a mess!
                 {
-                    // Random.Range with int arguments excludes the upper bound, so Range(1, 2)
-                    // always returns 1 and only punchEffect1 plays from this branch.
-                    if (Random.Range(1, 2) == 1)
+                    if (Random.Range(1, 3) == 1)
                         audio.PlayOneShot(punchEffect1);            //currently whoosh 1
                     else
                         audio.PlayOneShot(punchEffect2);            //currently whoosh 2
@@ -1620,18 +1618,17 @@ namespace Gameplay
 
         void MakeAGrunt()
         {
-            // Range(1, 3) returns 1 or 2, so case 3 never runs.
-            int chosenSound = Random.Range(1, 3);
+            int chosenSound = Random.Range(1, 4);
             switch (chosenSound)
             {
                 case 1:
                     audio.PlayOneShot(randomGruntOne);
                     break;
                 case 2:
-                    audio.PlayOneShot(randomGruntOne);
+                    audio.PlayOneShot(randomGruntTwo);
                     break;
                 case 3:
-                    audio.PlayOneShot(randomGruntOne);
+                    audio.PlayOneShot(randomGruntThree);
                     break;
             }
             gruntTimer.targetTime = Random.Range(40.0f, 90.0f);
