@@ -327,7 +327,7 @@ public class ScreenTests : ScreenTest
         Assert.Equal(new[] { "Easy", "Medium", "Hard" }, new IntensityScreenDataProvider().GetItems().ConvertAll(i => i.Name));
     }
 
-    private static CalibrationScreen Calibration(out GameObject root, out GameObject personImage)
+    internal static CalibrationScreen Calibration(out GameObject root, out GameObject personImage)
     {
         CalibrationScreen calibration = MenuScreen<CalibrationScreen>("Calibration_Scene", out root);
         Child(calibration.gameObject, "CalibrationMessageLabel", typeof(UILabel));
