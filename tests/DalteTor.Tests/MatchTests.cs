@@ -24,6 +24,7 @@ public class MatchTests : ScreenTest
     };
 
     private readonly AchievementManager achievements;
+    private readonly Skeleton guard = RecognitionTests.Pose();
     private readonly HashSet<GameBeat> resolved = new HashSet<GameBeat>();
     /// <summary>
     /// Each beat as it is hit (the height it was hit at) or missed (NaN), in turn.
@@ -42,6 +43,7 @@ public class MatchTests : ScreenTest
     {
         // The boot scene's: the camera started, the achievements read.
         _ = GameObjectSingleton<TrackingManager>.Instance;
+        guard.Proximity.SkeletonProximity = 2f;
         achievements = new GameObject("Achievements").AddComponent<AchievementManager>();
         Singleton<ProfileManager>.Instance.SetInitialShopItems(false);
         scenes["Gameplay_Scene"] = GameplayScene;
@@ -253,7 +255,7 @@ public class MatchTests : ScreenTest
         try
         {
             GameObjectSingleton<MenuManager>.Instance.ChangeToGameplayScene(true);
-            Step(RecognitionTests.Pose(), Frame);
+            Step(guard, Frame);
         }
         finally
         {
@@ -294,7 +296,7 @@ public class MatchTests : ScreenTest
             }
             else
             {
-                Step(RecognitionTests.Pose(), next != null && next.CurPosition.y < -0.1f ? Frame : 0.05f);
+                Step(guard, next != null && next.CurPosition.y < -0.1f ? Frame : 0.05f);
             }
         }
     }
@@ -369,5 +371,205 @@ public class MatchTests : ScreenTest
         ProfileTrackModeStats stats = ActiveProfile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Endurance);
         Assert.Equal(new double[] { (int)score, 1, 80, 2, 4, 12 }, new double[] { stats.BestScore, stats.TimesCompleted, stats.BestAccuracy, stats.BestBeatStreak, stats.TotalPerfectBeats, stats.TotalTimeSeconds });
         Assert.Equal(calories, stats.TotalCalories, 3);
+    }
+
+    [Fact]
+    public void YellowHitsScoreUpToFourHundredNextToGreenAndGreenHitsUpToEightHundredAtItsCentre()
+    {
+        ShortTrack(10, new[] { 2f, 3.5f, 5f, 6.5f });
+        StartMatch(GameplayMode.Normal);
+        float[] jabAt = { -0.19f, -0.34f, -0.45f, -0.62f };
+
+        Play(() => outcomes.Count == 4, beat => jabAt[beat]);
+        Play(() => false, Green, 1f);
+
+        Assert.Equal(new[] { ZoneColor.EarlyYellow, ZoneColor.Green, ZoneColor.Green, ZoneColor.LateYellow }, outcomes.Select(ZoneHandler.GetZone));
+        Assert.Equal(outcomes.Sum(h => Score(h, 1)).ToString("F0"), ScoreShown());
+        Assert.Equal(800.0, Score(-0.55f, 1), 6);
+    }
+
+    [Fact]
+    public void TwentyFiveHitsInARowTripleTheScoreUntilTheGoldenGloveRunsOutThirtySecondsLater()
+    {
+        ShortTrack(70, Enumerable.Range(0, 27).Select(i => 2f + i * 1.2f).ToArray());
+        StartMatch(GameplayMode.Normal);
+        GoldenGloveController glove = match.goldenGloveController;
+
+        Play(() => outcomes.Count == 24, Green);
+        Assert.False(glove.GoldenGloveActive);
+        Play(() => outcomes.Count == 25, Green);
+        float started = Time.time;
+        Assert.True(glove.GoldenGloveActive && glove.laserEffect.activeSelf);
+        Play(() => outcomes.Count == 27, Green);
+        Play(() => false, Green, 1f);
+        Assert.Equal((outcomes.Take(25).Sum(h => Score(h, 1)) + outcomes.Skip(25).Sum(h => Score(h, 3))).ToString("F0"), ScoreShown());
+        Assert.True(achievements.GetAchievementEarned("ACH05"));
+
+        Play(() => Time.time > started + 29.5f, Green);
+        Assert.Equal(3, glove.ScoreMultiplier);
+        Play(() => Time.time > started + 30.5f, Green);
+        Assert.False(glove.GoldenGloveActive || glove.laserEffect.activeSelf);
+        Assert.Equal(1, glove.ScoreMultiplier);
+    }
+
+    [Fact]
+    public void ASequencePaysFiveThousandOnlyWhenEveryBeatOfItIsHit()
+    {
+        ShortTrack(16, new[] { 2f, 3.2f, 4.4f, 5.6f, 6.8f, 8f, 9.2f, 10.4f }, 0, 1, 2, 4, 5, 6);
+        StartMatch(GameplayMode.Normal);
+
+        Play(() => outcomes.Count == 8, beat => beat == 5 ? null : Green(beat));
+        Play(() => false, Green, 1f);
+
+        Assert.Equal((outcomes.Where(h => !float.IsNaN(h)).Sum(h => Score(h, 1)) + 5000).ToString("F0"), ScoreShown());
+    }
+
+    [Theory]
+    [InlineData(1, 1)]
+    [InlineData(3, 2)]
+    [InlineData(4, 3)]
+    public void AWinGivesAStarFromAQuarterOfTheBeatsHitTwoFromHalfAndThreeFromEightyFivePercent(int hits, int stars)
+    {
+        ShortTrack(8, new[] { 2f, 3.2f, 4.4f, 5.6f });
+        StartMatch(GameplayMode.Normal);
+
+        Finish(beat => beat < hits ? Green(beat) : null);
+
+        Assert.Equal("You Have Won The Match", Text(report, "MatchReportHeader"));
+        Assert.Equal(stars, Stars(report));
+    }
+
+    [Fact]
+    public void QuickplayPlaysARandomTrackAndModeIsLostWhenTheCrowdTurnsAndWritesNoStats()
+    {
+        StartMatch(GameplayMode.Quickplay);
+        GameManager game = Singleton<GameManager>.Instance;
+        Assert.Contains(game.CurrentWorkoutMode, new[] { WorkoutMode.Endurance, WorkoutMode.HillClimb, WorkoutMode.Interval });
+        Assert.Equal("Workout Mode: " + game.CurrentWorkoutMode, Text(match.guiObject.transform, "IntroTextParent/WorkoutMode"));
+
+        Finish(beat => null);
+
+        Assert.Equal(10, outcomes.Count(float.IsNaN));
+        Assert.Equal(0, match.happinessController.HappinessCount);
+        Assert.Equal("You Have Lost The Match", Text(report, "MatchReportHeader"));
+        Assert.Equal(0, Stars(report));
+        Assert.Equal(0.0, game.CurrentTrackData.GetStatsForMode(game.CurrentWorkoutMode).TotalTimeSeconds);
+        Assert.Empty(ActiveProfile.Sessions);
+    }
+
+    [Fact]
+    public void PPausesTheMatchReturnGoesThroughCalibrationAndResumesAndQuitKeepsTheTimeAndCalories()
+    {
+        ShortTrack(20, new[] { 2f, 4f, 6f, 8f, 10f, 12f });
+        StartMatch(GameplayMode.Normal);
+        Animator fighter = Object.FindObjectOfType<GameAnimationController>().GetComponent<Animator>();
+        Play(() => outcomes.Count == 2, Green);
+
+        Input.Press(KeyCode.P);
+        Step(guard, Frame);
+        Input.Release(KeyCode.P);
+        float pausedAt = match.musicSource.time;
+        Play(() => false, Green, 2f);
+        Assert.Contains("Pause_Scene", loadedLevels);
+        Assert.Equal(pausedAt, match.musicSource.time);
+        Assert.True(GameSceneSingleton<GameplayManager>.Instance.DeltaTime == 0f && fighter.speed == 0f);
+
+        GUIHelper.FindWidgetByName<UISelectableBox>(pause.transform, "ReturnToMatchBox").Pressed();
+        Play(() => match.musicSource.isPlaying, Green, 15f);
+        Assert.Contains("Calibration_Scene", loadedLevels);
+        // Rewound by two seconds, then played on for the frame it resumed in.
+        Assert.Equal(pausedAt - 2f, match.musicSource.time - Time.deltaTime, 3);
+        Assert.Equal(1f, fighter.speed);
+        Play(() => outcomes.Count == 3, Green);
+        Assert.False(float.IsNaN(outcomes[2]));
+
+        Input.Press(KeyCode.P);
+        Step(guard, Frame);
+        Input.Release(KeyCode.P);
+        Play(() => false, Green, 1f);
+        GUIHelper.FindWidgetByName<UISelectableBox>(pause.transform, "QuitRoundBox").Pressed();
+        ProfileTrackModeStats stats = ActiveProfile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Endurance);
+        Assert.Equal(match.musicSource.time, stats.TotalTimeSeconds, 3);
+        Assert.Equal((3 + caloriePunches) * BMICalculator.CalculateFromProfile(ActiveProfile), stats.TotalCalories, 3);
+        Assert.Equal(0, stats.TimesCompleted);
+        RunFrames(2);
+        Assert.Equal("Main_Menu_Scene", loadedLevels.Last());
+        Assert.True(match == null);
+    }
+
+    [Fact]
+    public void TheReportCountsTheScoreUpShowsItsValuesAndStarsAndItsButtonsLeadOn()
+    {
+        scenes.Remove("Gameplay_Scene");
+        foreach (TrackItem track in new TrackDataProvider().GetItems())
+        {
+            ActiveProfile.GetTrackByIDString(track.TrackID).GetStatsForMode(WorkoutMode.Endurance).BestAccuracy = 90;
+        }
+        AftermatchReportScreen screen;
+        ReportScene(out screen);
+        RunFrames(1);
+
+        screen.SetTrackCompleted(true);
+        screen.UpdateScore(1000);
+        screen.UpdateCaloriesBurnt(12.6f);
+        screen.UpdateTimePlayed(65);
+        screen.UpdateResistanceRating(3);
+        screen.UpdateHighscore(1500);
+        screen.UpdateStars(2);
+        RunFrames(25);
+        Assert.Equal("500", Text(screen, "Score/Value"));
+        RunFrames(100);
+        Assert.Equal(new[] { "You Have Won The Match", "1,000", "13", "1m 5s", "3", "1500" },
+            new[] { "MatchReportHeader", "Score/Value", "CaloriesBurnt/Value", "TimePlayed/Value", "ResistanceRating/Value", "TrackHighScore/Value" }.Select(l => Text(screen, l)));
+        Assert.Equal(2, Stars(screen));
+        Assert.True(achievements.GetAchievementEarned("ACH61"));
+
+        screen.ShowInstantReplayAchievementTooltip();
+        foreach (string button in new[] { "AchievementsButton", "MainMenuButton", "ReplayTrackButton" })
+        {
+            GUIHelper.FindWidgetByName<UISelectableBox>(screen.transform, button).Pressed();
+        }
+        RunFrames(1);
+        Assert.True(achievements.GetAchievementEarned("ACH22"));
+        Assert.Equal(new[] { "Profile_Achievements_Scene", "MenuBackground_MSG_Scene", "Main_Menu_Scene", "Gameplay_Scene" }, loadedLevels);
+    }
+
+    [Fact]
+    public void TheDiagnosticAsksForALeftUppercutEveryTwoSecondsAndShowsTheShareHit()
+    {
+        GameObject root = new GameObject("Diagnostic");
+        root.SetActive(false);
+        BeatTrackDiag diag = Child(root, "Diag", typeof(BeatTrackDiag)).GetComponent<BeatTrackDiag>();
+        diag.dynammicRecognitionManager = recognition = Child(root, "Recognition", typeof(DynamicRecognitionManager)).GetComponent<DynamicRecognitionManager>();
+        recognition.jointProvider = Child(root, "Joints", typeof(CameraTrackingJointsProvider)).GetComponent<CameraTrackingJointsProvider>();
+        diag.uppercutLeftObject = Child(root, "UppercutLeft");
+        diag.uiObject = Child(root, "UI");
+        foreach (string punch in new[] { "LeftJab", "RightJab", "LeftHook", "RightHook", "LeftUppercut", "RightUppercut" })
+        {
+            Child(diag.uiObject, punch + "Highlight", typeof(UISprite));
+        }
+        diag.hitPercentageLabel = Child(diag.uiObject, "HitPercentage", typeof(UILabel)).GetComponent<UILabel>();
+        diag.gameState = BeatTrackDiag.GameplayStates.Playing;
+        root.SetActive(true);
+        GameObject highlight = GUIHelper.FindGameObjectByName(diag.uiObject.transform, "LeftUppercutHighlight");
+
+        for (int i = 0; i < 125; i++)
+        {
+            Step(guard, Frame);
+        }
+        Assert.True(diag.uppercutLeftObject.activeSelf);
+        Assert.False(highlight.activeSelf);
+        foreach (Skeleton pose in Enumerable.Repeat(RecognitionTests.Pose(RecognitionTests.LH, .45f, .55f), 8).Concat(Enumerable.Repeat(RecognitionTests.Pose(RecognitionTests.LH, .45f, .20f), 4)))
+        {
+            Step(pose, Frame);
+        }
+        Assert.Equal("100%", diag.hitPercentageLabel.text);
+        Assert.True(highlight.activeSelf);
+
+        for (int i = 0; i < 240; i++)
+        {
+            Step(guard, Frame);
+        }
+        Assert.Equal("50%", diag.hitPercentageLabel.text);
     }
 }
