@@ -95,6 +95,13 @@ public class MatchTests : ScreenTest
             Child(label[0] == '/' ? gui : intro, label.TrimStart('/'), typeof(UILabel));
         }
         Child(Child(gui, "HappinessBar"), "Foreground", typeof(UIFilledSprite));
+        GameObject bar = Child(gui, "ProgressBar");
+        foreach (string sprite in new[] { "ProgressIndicator", "ProgressLine", "CapLeft", "CapRight", "Icon Bar", "StarBronze", "StarSilver", "StarGold" })
+        {
+            Child(bar, sprite, typeof(UISprite));
+        }
+        Child(bar, "TextLabel", typeof(UILabel));
+        bar.AddComponent<ProgressBarController>();
 
         GameObject crowd = Child(root, "Crowd", typeof(AudioSource), typeof(GoldenGloveController), typeof(BeatSequenceController), typeof(HappinessController));
         GoldenGloveController glove = crowd.GetComponent<GoldenGloveController>();
@@ -351,6 +358,7 @@ public class MatchTests : ScreenTest
         Assert.Equal(ZoneColor.Green, ZoneHandler.GetZone(outcomes[0]));
         Assert.True(float.IsNaN(outcomes[2]));
         Assert.Equal("1x", Text(venue.transform, "ComboParent/Value"));
+        Assert.Equal("Time Remaining: 0:0" + (int)(12f - match.musicSource.time + Time.deltaTime), Text(match.guiObject.transform, "ProgressBar/TextLabel"));
         Assert.Equal(1, Object.FindObjectsOfType<GameBeat>().Count(b => b.renderer.material.GetColor("_BaseColor") == new Color(0.22352941f, 0.8117647f, 0.96862745f, 1f)));
 
         Finish(Green);
@@ -437,6 +445,7 @@ public class MatchTests : ScreenTest
 
         Assert.Equal("You Have Won The Match", Text(report, "MatchReportHeader"));
         Assert.Equal(stars, Stars(report));
+        Assert.Equal(new[] { true, hits >= 2, false }, new[] { "StarBronze", "StarSilver", "StarGold" }.Select(s => GUIHelper.FindWidgetByName<UISprite>(match.guiObject.transform, s).enabled));
     }
 
     [Fact]
