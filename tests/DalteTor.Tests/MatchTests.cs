@@ -353,7 +353,7 @@ public class MatchTests : ScreenTest
 
         Assert.Equal(new[] { "Dub FX", "The Rain Is Gone", "Resistance Level: Medium", "Workout Mode: Endurance" },
             new[] { "SongArtist", "SongName", "ResistanceMode", "WorkoutMode" }.Select(l => Text(match.guiObject.transform, "IntroTextParent/" + l)));
-        Assert.Same(costume, GameObject.Find("default_high").GetComponentInChildren<SkinnedMeshRenderer>().material);
+        Assert.Same(costume, GameObject.Find("default_high").GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial);
         Play(() => outcomes.Count == 4, beat => beat == 2 ? null : Green(beat));
         Assert.Equal(ZoneColor.Green, ZoneHandler.GetZone(outcomes[0]));
         Assert.True(float.IsNaN(outcomes[2]));
