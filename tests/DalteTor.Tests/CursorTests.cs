@@ -78,4 +78,20 @@ public class CursorTests : ScreenTest
         Assert.Equal(1, presses);
         Assert.Same(play, pressed);
     }
+
+    [Fact]
+    public void AnOverlayPopupRegistersItsSpinnerButtonsWithItsOwnCursor()
+    {
+        GameObject popup = new GameObject("Popup", typeof(OptionsScreenOverlayPopup));
+        popup.SetActive(false);
+        UISelectionCursor cursor = CameraAndCursor(popup);
+        UIContainer down = Box<UIContainer>(popup, "DownVisual", -0.9f, 0f, 0.2f);
+        popup.SetActive(true);
+        SetStatic(typeof(CameraToScreenManager), "normalisedScreenPos", new Vector2(0.26f, 0.5f));
+        UISelectionCursor.UseMotionTracking = true;
+
+        RunFrames(2);
+
+        Assert.Equal(down.collider.bounds.center, cursor.transform.position);
+    }
 }
