@@ -1,4 +1,4 @@
-using BeatPlacer;
+using Data = BeatPlacer.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

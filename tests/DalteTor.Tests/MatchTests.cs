@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class MatchTests : ScreenTest
 {
-    private static readonly string[] Pooled =
+    internal static readonly string[] Pooled =
     {
         "Icon_Hook_Left", "Icon_Hook_Right", "Icon_Uppercut_Left", "Icon_Uppercut_Right", "Icon_Jab_Left", "Icon_Jab_Right",
         "GG_Icon_Hook_Left", "GG_Icon_Hook_Right", "GG_Icon_Uppercut_Left", "GG_Icon_Uppercut_Right", "GG_Icon_Jab_Left", "GG_Icon_Jab_Right",
@@ -48,23 +48,27 @@ public class MatchTests : ScreenTest
         Singleton<ProfileManager>.Instance.SetInitialShopItems(false);
         scenes["Gameplay_Scene"] = GameplayScene;
         scenes["Gameplay_ToAdd_Default"] = Venue;
-        scenes["Pause_Scene"] = () =>
-        {
-            GameObject root;
-            pause = MenuScreen<PauseScreen>("Pause_Scene", out root);
-            Child(pause.gameObject, "ReturnToMatchBox", typeof(UISelectableBox));
-            Child(pause.gameObject, "QuitRoundBox", typeof(UISelectableBox));
-            root.SetActive(true);
-            return root;
-        };
-        scenes["Calibration_Scene"] = () =>
-        {
-            GameObject root, person;
-            ScreenTests.Calibration(out root, out person);
-            root.SetActive(true);
-            return root;
-        };
+        scenes["Pause_Scene"] = () => PauseScene(out pause);
+        scenes["Calibration_Scene"] = CalibrationScene;
         scenes["Aftermatch_Report_Scene"] = () => ReportScene(out report);
+    }
+
+    internal static GameObject PauseScene(out PauseScreen screen)
+    {
+        GameObject root;
+        screen = MenuScreen<PauseScreen>("Pause_Scene", out root);
+        Child(screen.gameObject, "ReturnToMatchBox", typeof(UISelectableBox));
+        Child(screen.gameObject, "QuitRoundBox", typeof(UISelectableBox));
+        root.SetActive(true);
+        return root;
+    }
+
+    internal static GameObject CalibrationScene()
+    {
+        GameObject root, person;
+        ScreenTests.Calibration(out root, out person);
+        root.SetActive(true);
+        return root;
     }
 
     private static Profile ActiveProfile
@@ -137,7 +141,7 @@ public class MatchTests : ScreenTest
     /// The components are added once the object is in its parent, so under an inactive root they
     /// wake only when the scene is activated.
     /// </summary>
-    private static new GameObject Child(GameObject parent, string name, params Type[] components)
+    internal static new GameObject Child(GameObject parent, string name, params Type[] components)
     {
         GameObject go = EngineTest.Child(parent, name);
         foreach (Type type in components)
