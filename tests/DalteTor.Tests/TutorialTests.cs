@@ -268,4 +268,102 @@ public class TutorialTests : ScreenTest
         Assert.True(ActiveProfile.HasCompletedTutorial);
         Assert.Equal(new[] { 1, 1 }, new[] { "ACH58", "ACH56" }.Select(id => ActiveProfile.GetAchievementByID(id).Badges));
     }
+
+    [Theory]
+    [InlineData(0, 0.075f)]
+    [InlineData(1, 0.125f)]
+    [InlineData(2, 0.175f)]
+    [InlineData(3, 0.225f)]
+    public void EachRingHitBurnsTheCaloriesSetForTheResistanceLevel(int level, float perPunch)
+    {
+        ActiveProfile.Options.ResistanceLevel = level;
+        StartTutorial();
+        Play(() => outcomes.Count == 3, beat => beat != 1);
+        Play(() => false, beat => false, 3f);
+
+        Assert.True(float.IsNaN(outcomes[1]));
+        Assert.Equal((2 * perPunch).ToString("F3"), MatchTests.Text(hud, "CaloriesParent/Value"));
+    }
+
+    [Fact]
+    public void OnlyTheFirstCombinationStagePassedInARoundEarnsAMedalSoTheTutorialGivesTwoAtMost()
+    {
+        scenes["Tutorial_Scene"] = () =>
+        {
+            GameObject root = TutorialScene();
+            typeof(TutorialTrackHandler).GetField("progressTracker", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(tutorial, 6);
+            return root;
+        };
+        StartTutorial();
+        Play(() => outcomes.Count == 3, beat => true);
+        Play(() => false, beat => false, 1f);
+        Assert.True(achievements.GetAchievementEarned("ACH58"));
+
+        Play(() => report != null, beat => true);
+        RunFrames(2);
+
+        Assert.Equal(new[] { "3", "3", "2/2" }, new[] { "SectionsPerfected/Value", "StageAttempts/Value", "MedalsAchieved/Value" }.Select(l => MatchTests.Text(report, l)));
+        Assert.Equal(new[] { 1, 1 }, new[] { "ACH58", "ACH56" }.Select(id => ActiveProfile.GetAchievementByID(id).Badges));
+    }
+
+    [Fact]
+    public void UntrackedTheIntroWaitsInPausePPausesAStageResumeRewindsItsRingsAndQuitKeepsOnlyTheSession()
+    {
+        GameObjectSingleton<MenuManager>.Instance.ChangeToGameplayScene(false);
+        RunFrames(2);
+        Assert.Equal(new[] { "Tutorial_Scene", "Pause_Scene" }, loadedLevels);
+        Transform intro = GameObject.Find("IntroTextParent").transform;
+        GameplayManager game = GameSceneSingleton<GameplayManager>.Instance;
+
+        GUIHelper.FindWidgetByName<UISelectableBox>(pause.transform, "ReturnToMatchBox").Pressed();
+        Play(() => game.DeltaTime > 0f, beat => false, 15f);
+        Assert.Equal(800f, intro.localPosition.y);
+        Play(() => MatchTests.Text(hud, "ComboParent/Value") == "0/3", beat => false);
+        Play(() => outcomes.Count == 1, beat => true);
+
+        Input.Press(KeyCode.P);
+        Step(guard, Frame);
+        Input.Release(KeyCode.P);
+        GameBeat ring = Object.FindObjectsOfType<GameBeat>().OrderBy(b => b.TimeStamp).First();
+        float pausedAt = ring.CurPosition.y;
+        Play(() => false, beat => false, 2f);
+        Assert.Equal(pausedAt, ring.CurPosition.y);
+        Assert.Equal(0f, game.DeltaTime);
+        GUIHelper.FindWidgetByName<UISelectableBox>(pause.transform, "ReturnToMatchBox").Pressed();
+        Play(() => game.DeltaTime > 0f, beat => false, 15f);
+        // Two seconds back up, less the frame it paused in and the one it resumed in.
+        Assert.Equal(pausedAt + 0.9f * (2f - Frame - Time.deltaTime), ring.CurPosition.y, 3);
+        Play(() => outcomes.Count == 3, beat => true);
+        Play(() => false, beat => false, 1f);
+        Assert.Equal("3/3", MatchTests.Text(hud, "ComboParent/Value"));
+
+        Play(() => MatchTests.Text(hud, "ComboParent/Value") == "0/3", beat => false);
+        Input.Press(KeyCode.P);
+        Step(guard, Frame);
+        Input.Release(KeyCode.P);
+        Play(() => false, beat => false, 1f);
+        GUIHelper.FindWidgetByName<UISelectableBox>(pause.transform, "QuitRoundBox").Pressed();
+        RunFrames(2);
+        Assert.Equal("Main_Menu_Scene", loadedLevels.Last());
+        SetStatic(typeof(Singleton<ProfileManager>), "instance", null);
+        Assert.True(ActiveProfile.HasCompletedTutorial);
+        Assert.Equal(0, ActiveProfile.Tutorial.TotalTimesCompleted);
+        Assert.Equal(3 * 0.075f, ActiveProfile.Sessions.Single().CaloriesBurnt, 3);
+    }
+
+    [Fact]
+    public void OnceTheTutorialIsDoneItsReportLeadsToWorkoutSelectOrPlaysItAgain()
+    {
+        ActiveProfile.HasCompletedTutorial = true;
+        scenes["Aftermatch_Report_Scene_Tutorial"]();
+        scenes.Clear();
+        RunFrames(1);
+
+        foreach (string button in new[] { "MainMenuButton", "ReplayTrackButton" })
+        {
+            GUIHelper.FindWidgetByName<UISelectableBox>(report.transform, button).Pressed();
+        }
+        RunFrames(1);
+        Assert.Equal(new[] { "MenuBackground_MSG_Scene", "Workout_Select_Scene", "Tutorial_Scene" }, loadedLevels);
+    }
 }
