@@ -35,13 +35,8 @@ namespace DalteTor.Net.ExtremeMotion
             get { return isInitialized; }
         }
 
-        public bool IsStarted
-        {
-            get { return isStarted; }
-        }
-
         /// <summary>
-        /// Opens the camera. Returns Ok, or Busy, NotFound or UnknownFailure when it fails.
+        /// Opens the camera. Returns Ok, or Busy or NotFound when it fails.
         /// </summary>
         public GeneratorResult Initialize()
         {

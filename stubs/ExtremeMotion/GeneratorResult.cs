@@ -9,6 +9,5 @@ namespace DalteTor.Net.ExtremeMotion.Api
         Ok = 0,
         Busy,
         NotFound,
-        UnknownFailure,
     }
 }

@@ -13,10 +13,5 @@ namespace Facebook
             string value;
             return fields.TryGetValue(name, out value) ? value : null;
         }
-
-        public void SetField(string name, string value)
-        {
-            fields[name] = value;
-        }
     }
 }

@@ -103,7 +103,6 @@ public abstract partial class UITweener : MonoBehaviour
     public enum Style
     {
         Once,
-        Loop,
         PingPong
     }
 

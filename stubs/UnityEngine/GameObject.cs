@@ -14,10 +14,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -109,18 +105,6 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component component in components)
-            {
-                if (!component.destroyed && component.GetType().Name == type)
-                {
-                    return component;
-                }
-            }
-            return null;
-        }
-
         public Component[] GetComponents(Type type)
         {
             List<Component> found = components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c));
@@ -176,11 +160,6 @@ namespace UnityEngine
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             foreach (Component component in components.ToArray())
@@ -197,19 +176,6 @@ namespace UnityEngine
             SendMessage(methodName, null, options);
         }
 
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            List<GameObject> tree = new List<GameObject>();
-            Engine.CollectTree(this, tree);
-            foreach (GameObject go in tree)
-            {
-                if (go.activeInHierarchy)
-                {
-                    go.SendMessage(methodName, value, options);
-                }
-            }
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.LiveGameObjects())
@@ -220,11 +186,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

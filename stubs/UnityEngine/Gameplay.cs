@@ -56,12 +56,10 @@ namespace UnityEngine
 
     public partial struct Vector4
     {
-        public float x, y, z, w;
     }
 
     public partial struct Color32
     {
-        public byte r, g, b, a;
     }
 
     public partial class Mesh : Object

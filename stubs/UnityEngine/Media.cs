@@ -15,7 +15,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public float time;
 
         public bool isPlaying { get; private set; }
@@ -133,7 +132,6 @@ namespace UnityEngine
 
     public partial class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
 
         /// <summary>
@@ -181,6 +179,5 @@ namespace UnityEngine
 
     public partial class GUIText : Behaviour
     {
-        public string text;
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
 
     public partial class Rigidbody : Component
     {
-        public bool isKinematic;
     }
 
     public partial struct RaycastHit
@@ -46,8 +45,6 @@ namespace UnityEngine
 
     public static partial class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
         private static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
         private static List<Collider> LiveColliders()
@@ -87,11 +84,6 @@ namespace UnityEngine
                 }
             }
             return hitInfo.collider != null;
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers);
         }
 
         private static bool Enter(Ray ray, Bounds box, out float enter)
@@ -174,9 +166,7 @@ namespace UnityEngine
     public partial class Camera : Behaviour
     {
         public int cullingMask = -1;
-        public bool orthographic = true;
         public float orthographicSize = 1f;
-        public float fieldOfView = 60f;
 
         /// <summary>
         /// The first enabled camera tagged MainCamera.
