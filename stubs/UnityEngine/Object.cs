@@ -127,16 +127,6 @@ namespace UnityEngine
             }
             return (Object[])array;
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return (T[])FindObjectsOfType(typeof(T));
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -204,20 +204,20 @@ public class EffectTests : EngineTest
         ObjectPositionRender trail = new GameObject("Hand").AddComponent<ObjectPositionRender>();
         trail.prefabObj = MarkerPrefab();
         RunFrames(1);
-        Assert.Empty(Object.FindObjectsOfType<MeshRenderer>());
+        Assert.Empty(((MeshRenderer[])Object.FindObjectsOfType(typeof(MeshRenderer))));
 
         trail.transform.position = new Vector3(1f, 2f, 0f);
         RunFrames(2);
         trail.transform.position = new Vector3(2f, 2f, 0f);
         RunFrames(1);
 
-        MeshRenderer[] marks = Object.FindObjectsOfType<MeshRenderer>();
+        MeshRenderer[] marks = ((MeshRenderer[])Object.FindObjectsOfType(typeof(MeshRenderer)));
         Assert.Equal(new[] { new Vector3(1f, 2f, 0f), new Vector3(2f, 2f, 0f) }, marks.Select(m => m.transform.position));
         Assert.All(marks, m => Assert.True(m.gameObject.layer == 8 && m.material.color == Color.yellow));
 
         PressKey(KeyCode.R);
         RunFrames(1);
-        Assert.Empty(Object.FindObjectsOfType<MeshRenderer>());
+        Assert.Empty(((MeshRenderer[])Object.FindObjectsOfType(typeof(MeshRenderer))));
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class GameplayEffectTests : EngineTest
         Engine.Step(0.001f);
         Assert.Equal(new Vector3(-50f, 1f, 0f), blip.transform.localPosition);
         float[] xs = Enumerable.Range(0, 8).Select(i => { Engine.Step(0.5f); return blip.transform.localPosition.x; }).ToArray();
-        Assert.Equal(new[] { -25f, 0f, 25f, 50f, 25f, 0f, -25f, -50f }, xs.Select(x => Mathf.Round(x)));
+        Assert.Equal(new[] { -25f, 0f, 25f, 50f, 25f, 0f, -25f, -50f }, xs.Select(x => (float)System.Math.Round(x)));
 
         Screen.width = 1440;
         Engine.Step(0.001f);

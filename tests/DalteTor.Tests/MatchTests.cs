@@ -279,7 +279,7 @@ public class MatchTests : ScreenTest
         Generator.Instance.Feed(pose);
         Engine.Step(seconds);
         caloriePunches += recognition != null && recognition.IsCalorie ? 1 : 0;
-        foreach (GameBeat beat in Object.FindObjectsOfType<GameBeat>())
+        foreach (GameBeat beat in ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))))
         {
             if ((beat.FlagDeleteMe || beat.BeingThrownToGround) && resolved.Add(beat))
             {
@@ -296,7 +296,7 @@ public class MatchTests : ScreenTest
     {
         for (float end = Time.time + seconds; !done() && Time.time < end; )
         {
-            GameBeat next = Object.FindObjectsOfType<GameBeat>().Where(b => !resolved.Contains(b)).OrderBy(b => b.TimeStamp).FirstOrDefault();
+            GameBeat next = ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).Where(b => !resolved.Contains(b)).OrderBy(b => b.TimeStamp).FirstOrDefault();
             float? at = next == null ? null : jabAt(outcomes.Count);
             if (at != null && next.CurPosition.y <= at)
             {
@@ -363,7 +363,7 @@ public class MatchTests : ScreenTest
         Assert.True(float.IsNaN(outcomes[2]));
         Assert.Equal("1x", Text(venue.transform, "ComboParent/Value"));
         Assert.Equal("Time Remaining: 0:0" + (int)(12f - match.musicSource.time + Time.deltaTime), Text(match.guiObject.transform, "ProgressBar/TextLabel"));
-        Assert.Equal(1, Object.FindObjectsOfType<GameBeat>().Count(b => b.renderer.material.GetColor("_BaseColor") == new Color(0.22352941f, 0.8117647f, 0.96862745f, 1f)));
+        Assert.Equal(1, ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).Count(b => b.renderer.material.GetColor("_BaseColor") == new Color(0.22352941f, 0.8117647f, 0.96862745f, 1f)));
 
         Finish(Green);
         double score = outcomes.Where(h => !float.IsNaN(h)).Sum(h => Score(h, 1));
@@ -475,7 +475,7 @@ public class MatchTests : ScreenTest
     {
         ShortTrack(20, new[] { 2f, 4f, 6f, 8f, 10f, 12f });
         StartMatch(GameplayMode.Normal);
-        Animator fighter = Object.FindObjectOfType<GameAnimationController>().GetComponent<Animator>();
+        Animator fighter = ((GameAnimationController)Object.FindObjectOfType(typeof(GameAnimationController))).GetComponent<Animator>();
         Play(() => outcomes.Count == 2, Green);
 
         Input.Press(KeyCode.P);

@@ -165,7 +165,7 @@ public class TutorialTests : ScreenTest
     {
         Generator.Instance.Feed(pose);
         Engine.Step(seconds);
-        foreach (GameBeat beat in Object.FindObjectsOfType<GameBeat>())
+        foreach (GameBeat beat in ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))))
         {
             if ((beat.FlagDeleteMe || beat.BeingThrownToGround) && resolved.Add(beat))
             {
@@ -197,7 +197,7 @@ public class TutorialTests : ScreenTest
     {
         for (float end = Time.time + seconds; !done() && Time.time < end; )
         {
-            GameBeat next = Object.FindObjectsOfType<GameBeat>().Where(b => !resolved.Contains(b)).OrderBy(b => b.TimeStamp).FirstOrDefault();
+            GameBeat next = ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).Where(b => !resolved.Contains(b)).OrderBy(b => b.TimeStamp).FirstOrDefault();
             if (next != null && next.CurPosition.y <= -0.4f && hit(outcomes.Count))
             {
                 foreach (Skeleton pose in Move(next.Beat.Action))
@@ -324,7 +324,7 @@ public class TutorialTests : ScreenTest
         Input.Press(KeyCode.P);
         Step(guard, Frame);
         Input.Release(KeyCode.P);
-        GameBeat ring = Object.FindObjectsOfType<GameBeat>().OrderBy(b => b.TimeStamp).First();
+        GameBeat ring = ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).OrderBy(b => b.TimeStamp).First();
         float pausedAt = ring.CurPosition.y;
         Play(() => false, beat => false, 2f);
         Assert.Equal(pausedAt, ring.CurPosition.y);
