@@ -67,12 +67,15 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Engine.StartCoroutine(this, routine, null);
+            return Engine.StartCoroutine(this, routine);
         }
 
+        /// <summary>
+        /// As in the engine, only coroutines started by name stop this way, and none are: nothing
+        /// stops.
+        /// </summary>
         public void StopCoroutine(string methodName)
         {
-            Engine.StopCoroutines(this, methodName);
         }
 
         public static void print(object message)
@@ -89,7 +92,6 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
-        internal string methodName;
         internal bool done;
         internal YieldInstruction wait;
         internal int frame;
@@ -107,10 +109,6 @@ namespace UnityEngine
     }
 
     public sealed partial class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public sealed partial class WaitForEndOfFrame : YieldInstruction
     {
     }
 

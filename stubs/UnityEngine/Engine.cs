@@ -58,7 +58,6 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
             AudioSource.Advance(deltaTime);
-            Resume(c => c.wait is WaitForEndOfFrame);
             EndOfFrame();
             Input.EndFrame();
         }
@@ -212,30 +211,22 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls a message method of any visibility; a thrown exception is logged, as in Unity.
-        /// An IEnumerator Start runs as a coroutine.
         /// </summary>
-        internal static object Call(Component target, string name, object value)
+        internal static void Call(Component target, string name, object value)
         {
             MethodInfo method = FindMethod(target.GetType(), name);
             if (method == null)
             {
-                return null;
+                return;
             }
             try
             {
-                object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
-                object result = method.Invoke(target, args);
-                if (name == "Start" && result is IEnumerator)
-                {
-                    StartCoroutine((MonoBehaviour)target, (IEnumerator)result, null);
-                }
-                return result;
+                method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
             }
             catch (TargetInvocationException e)
             {
                 Exceptions.Add(e.InnerException);
                 Debug.LogException(e.InnerException);
-                return null;
             }
         }
 
@@ -311,7 +302,7 @@ namespace UnityEngine
                     SendEnabled(behaviour, nowActive);
                     if (!nowActive)
                     {
-                        StopCoroutines(behaviour, null);
+                        StopCoroutines(behaviour);
                     }
                 }
             }
@@ -341,12 +332,11 @@ namespace UnityEngine
 
         // Coroutines
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Coroutine coroutine = new Coroutine();
             coroutine.routine = routine;
             coroutine.owner = owner;
-            coroutine.methodName = methodName;
             coroutines.Add(coroutine);
             Advance(coroutine);
             return coroutine;
@@ -374,7 +364,7 @@ namespace UnityEngine
             object current = coroutine.routine.Current;
             if (current is IEnumerator)
             {
-                current = StartCoroutine(coroutine.owner, (IEnumerator)current, null);
+                current = StartCoroutine(coroutine.owner, (IEnumerator)current);
             }
             coroutine.wait = current as YieldInstruction;
             coroutine.frame = frame;
@@ -403,9 +393,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            coroutines.RemoveAll(c => c.owner == owner && (methodName == null || c.methodName == methodName));
+            coroutines.RemoveAll(c => c.owner == owner);
         }
 
         // Destruction, scenes and quitting
@@ -457,7 +447,7 @@ namespace UnityEngine
             {
                 SendEnabled(behaviour, false);
                 Call(behaviour, "OnDestroy", null);
-                StopCoroutines(behaviour, null);
+                StopCoroutines(behaviour);
             }
             component.destroyed = true;
         }
