@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 /// Whole matches: the gameplay scene and the venue as the editor holds them, a player before the
 /// camera stand-in who throws right jabs at the rings, and the pause, calibration and report scenes.
 /// </summary>
-public class MatchTests : ScreenTest
+public class MatchTests : RingTest
 {
     internal static readonly string[] Pooled =
     {
@@ -23,13 +23,6 @@ public class MatchTests : ScreenTest
         "Particle_1", "Particle_2", "Particle_3", "Vertical_Yellow", "Vertical_Green", "Vertical_Red"
     };
 
-    private readonly AchievementManager achievements;
-    private readonly Skeleton guard = RecognitionTests.Pose();
-    private readonly HashSet<GameBeat> resolved = new HashSet<GameBeat>();
-    /// <summary>
-    /// Each beat as it is hit (the height it was hit at) or missed (NaN), in turn.
-    /// </summary>
-    private readonly List<float> outcomes = new List<float>();
     private string resources;
     private BeatTrackHandler match;
     private DynamicRecognitionManager recognition;
@@ -41,10 +34,6 @@ public class MatchTests : ScreenTest
 
     public MatchTests()
     {
-        // The boot scene's: the camera started, the achievements read.
-        _ = GameObjectSingleton<TrackingManager>.Instance;
-        guard.Proximity.SkeletonProximity = 2f;
-        achievements = new GameObject("Achievements").AddComponent<AchievementManager>();
         Singleton<ProfileManager>.Instance.SetInitialShopItems(false);
         scenes["Gameplay_Scene"] = GameplayScene;
         scenes["Gameplay_ToAdd_Default"] = Venue;
@@ -276,16 +265,8 @@ public class MatchTests : ScreenTest
 
     private void Step(Skeleton pose, float seconds)
     {
-        Generator.Instance.Feed(pose);
-        Engine.Step(seconds);
+        FeedAndStep(pose, seconds);
         caloriePunches += recognition != null && recognition.IsCalorie ? 1 : 0;
-        foreach (GameBeat beat in ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))))
-        {
-            if ((beat.FlagDeleteMe || beat.BeingThrownToGround) && resolved.Add(beat))
-            {
-                outcomes.Add(beat.BeingThrownToGround ? float.NaN : beat.CurPosition.y);
-            }
-        }
     }
 
     /// <summary>
@@ -296,7 +277,7 @@ public class MatchTests : ScreenTest
     {
         for (float end = Time.time + seconds; !done() && Time.time < end; )
         {
-            GameBeat next = ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).Where(b => !resolved.Contains(b)).OrderBy(b => b.TimeStamp).FirstOrDefault();
+            GameBeat next = NextRing();
             float? at = next == null ? null : jabAt(outcomes.Count);
             if (at != null && next.CurPosition.y <= at)
             {

@@ -15,17 +15,10 @@ using static RecognitionTests;
 /// each stage's punches at the rings (or lets chosen rings pass), the pause, calibration and
 /// report scenes.
 /// </summary>
-public class TutorialTests : ScreenTest
+public class TutorialTests : RingTest
 {
     private static readonly string[] Values = { "SectionsPerfected", "StageAttempts", "MedalsAchieved", "TimePlayed", "Score", "CaloriesBurned" };
 
-    private readonly AchievementManager achievements;
-    private readonly Skeleton guard = Pose();
-    private readonly HashSet<GameBeat> resolved = new HashSet<GameBeat>();
-    /// <summary>
-    /// Each ring as it is hit (the height it was hit at) or missed (NaN), in turn.
-    /// </summary>
-    private readonly List<float> outcomes = new List<float>();
     /// <summary>
     /// The start and the end messages as they change, "header|value".
     /// </summary>
@@ -38,10 +31,6 @@ public class TutorialTests : ScreenTest
 
     public TutorialTests()
     {
-        // The boot scene's: the camera started, the achievements read.
-        _ = GameObjectSingleton<TrackingManager>.Instance;
-        guard.Proximity.SkeletonProximity = 2f;
-        achievements = new GameObject("Achievements").AddComponent<AchievementManager>();
         scenes["Tutorial_Scene"] = TutorialScene;
         scenes["Pause_Scene"] = () => MatchTests.PauseScene(out pause);
         scenes["Calibration_Scene"] = MatchTests.CalibrationScene;
@@ -163,15 +152,7 @@ public class TutorialTests : ScreenTest
 
     private void Step(Skeleton pose, float seconds)
     {
-        Generator.Instance.Feed(pose);
-        Engine.Step(seconds);
-        foreach (GameBeat beat in ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))))
-        {
-            if ((beat.FlagDeleteMe || beat.BeingThrownToGround) && resolved.Add(beat))
-            {
-                outcomes.Add(beat.BeingThrownToGround ? float.NaN : beat.CurPosition.y);
-            }
-        }
+        FeedAndStep(pose, seconds);
         if (hud != null)
         {
             Shown(starts, "StartMessage");
@@ -197,7 +178,7 @@ public class TutorialTests : ScreenTest
     {
         for (float end = Time.time + seconds; !done() && Time.time < end; )
         {
-            GameBeat next = ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).Where(b => !resolved.Contains(b)).OrderBy(b => b.TimeStamp).FirstOrDefault();
+            GameBeat next = NextRing();
             if (next != null && next.CurPosition.y <= -0.4f && hit(outcomes.Count))
             {
                 foreach (Skeleton pose in Move(next.Beat.Action))
