@@ -48,8 +48,8 @@ public class SignalBarVisual : MonoBehaviour
         if (signalLevel <= 2)
         {
             barColor = Color.red;
-            // This is issued every frame while the signal is low, so the pulse keeps being
-            // restarted until the level recovers.
+            // This is issued every frame while the signal is low; iTween drops a repeat of the
+            // running pulse, so the pulse goes on until the level recovers.
             iTween.ScaleBy(gameObject, iTween.Hash("x", 1.2f, "y", 1.2f, "time", 0.4f, "loopType", iTween.LoopType.pingPong));
 
             if (messageLabel != null)

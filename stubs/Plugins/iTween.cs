@@ -168,22 +168,45 @@ public class iTween : MonoBehaviour
     }
 
     /// <summary>
-    /// A new tween replaces one of the same kind already running on the target. Keys are read
-    /// without regard to case, from a copy, so the caller may change its table afterwards.
+    /// A new tween replaces one of the same kind already running on the target when their
+    /// arguments differ; when they are the same, the new one is dropped and the running one goes
+    /// on, so a tween launched every frame still runs. Keys are read without regard to case, from
+    /// a copy, so the caller may change its table afterwards.
     /// </summary>
     private static void Launch(GameObject target, Kind kind, bool scaleBy, Hashtable args)
     {
+        Hashtable table = new Hashtable(args, StringComparer.OrdinalIgnoreCase);
         foreach (iTween running in target.GetComponents<iTween>())
         {
-            if (running.kind == kind)
+            if (running.kind == kind && !running.destroyPending)
             {
+                if (running.scaleBy == scaleBy && SameArgs(running.args, table))
+                {
+                    return;
+                }
                 DestroyImmediate(running);
             }
         }
         iTween tween = target.AddComponent<iTween>();
         tween.kind = kind;
         tween.scaleBy = scaleBy;
-        tween.args = new Hashtable(args, StringComparer.OrdinalIgnoreCase);
+        tween.args = table;
+    }
+
+    private static bool SameArgs(Hashtable a, Hashtable b)
+    {
+        if (a.Count != b.Count)
+        {
+            return false;
+        }
+        foreach (DictionaryEntry entry in a)
+        {
+            if (!b.ContainsKey(entry.Key) || !Equals(entry.Value, b[entry.Key]))
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     private void Update()

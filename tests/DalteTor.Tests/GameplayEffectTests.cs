@@ -57,7 +57,8 @@ public class GameplayEffectTests : EngineTest
         blip.pathPoints = new[] { new Vector3(-50f, 1f, 0f), new Vector3(50f, 1f, 0f) };
 
         Engine.Step(0.001f);
-        Assert.Equal(new Vector3(-50f, 1f, 0f), blip.transform.localPosition);
+        // Start's tween runs on: the same one issued again by the first Update is dropped.
+        Assert.Equal(-49.95f, blip.transform.localPosition.x, 3);
         float[] xs = Enumerable.Range(0, 8).Select(i => { Engine.Step(0.5f); return blip.transform.localPosition.x; }).ToArray();
         Assert.Equal(new[] { -25f, 0f, 25f, 50f, 25f, 0f, -25f, -50f }, xs.Select(x => (float)System.Math.Round(x)));
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using DalteTor.Net.ExtremeMotion;
 using DalteTor.Net.ExtremeMotion.Data;
 using DalteTor.Net.GestureRecognition;
@@ -35,5 +36,19 @@ public class SignalBarTests : ScreenTest
         Assert.Equal(4f, GUIHelper.FindWidgetByName<UISprite>(bars.transform, "BarLevel2").transform.localScale.y);
         Assert.Equal(Color.red, lastBar.color);
         Assert.True(message.activeSelf);
+
+        // The pulse, issued every frame while the level is low, runs 1 to 1.2 and back in 0.8 s.
+        float[] scales = new float[48];
+        for (int i = 0; i < scales.Length; i++)
+        {
+            RunFrames(1);
+            scales[i] = bars.transform.localScale.x;
+        }
+        Assert.InRange(scales.Max(), 1.19f, 1.2f);
+        Assert.InRange(scales[scales.Length - 1], 1f, 1.02f);
+
+        Generator.Instance.Feed(Skeleton(TrackingState.Tracked, 2f));
+        RunFrames(30);
+        Assert.Equal(Vector3.one, bars.transform.localScale);
     }
 }
