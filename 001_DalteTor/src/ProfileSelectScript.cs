@@ -146,9 +146,9 @@ public class ProfileSelectScript : MenuScreenBase {
 			{
 				double totalSeconds = profile.GetTotalPlayTime();
 				TimeSpan span = TimeSpan.FromSeconds(totalSeconds);
-				// Only hours and minutes are shown. Whole days are dropped, so 25 hours of play
-				// shows as "01:00".
-				timeLabel.text = string.Format("{0:00}:{1:00}", span.Hours, span.Minutes);
+				// Only hours and minutes are shown; whole days count as hours, so 25 hours of play
+				// shows as "25:00".
+				timeLabel.text = string.Format("{0:00}:{1:00}", (int)span.TotalHours, span.Minutes);
 			}
 		}
 		

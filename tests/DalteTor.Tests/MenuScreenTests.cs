@@ -189,10 +189,10 @@ public class MenuScreenTests : MenuTest
     [Fact]
     public void AFreeSlotTakesANameThenBodyDetailsAndTheFlowReachesTheMainMenu()
     {
-        Named(0, "Ana").Sessions.Add(new ProfileSession { DurationSeconds = 3 * 3600 + 5 * 60 + 30 });
+        Named(0, "Ana").Sessions.Add(new ProfileSession { DurationSeconds = 25 * 3600 + 35 * 60 + 30 });
         ProfileSelectScript screen = Activate(ProfileSelectScene());
         Assert.Equal("Ana", Text(Slot(screen, 0), "Label"));
-        Assert.Equal("03:05", Text(Slot(screen, 0), "Label_Time"));
+        Assert.Equal("25:35", Text(Slot(screen, 0), "Label_Time"));
         Assert.Equal("Free Slot", Text(Slot(screen, 1), "Label"));
 
         Slot(screen, 1).Pressed();
