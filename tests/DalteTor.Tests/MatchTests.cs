@@ -339,17 +339,17 @@ public class MatchTests : RingTest
         Assert.Equal(new[] { "Dub FX", "The Rain Is Gone", "Resistance Level: Medium", "Workout Mode: Endurance" },
             new[] { "SongArtist", "SongName", "ResistanceMode", "WorkoutMode" }.Select(l => Text(match.guiObject.transform, "IntroTextParent/" + l)));
         Assert.Same(costume, GameObject.Find("default_high").GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial);
-        Play(() => outcomes.Count == 4, beat => beat == 2 ? null : Green(beat));
+        Play(() => outcomes.Count == 4, beat => beat == 1 ? null : Green(beat));
         Assert.Equal(ZoneColor.Green, ZoneHandler.GetZone(outcomes[0]));
-        Assert.True(float.IsNaN(outcomes[2]));
-        Assert.Equal("1x", Text(venue.transform, "ComboParent/Value"));
+        Assert.True(float.IsNaN(outcomes[1]));
+        Assert.Equal("2x", Text(venue.transform, "ComboParent/Value"));
         Assert.Equal("Time Remaining: 0:0" + (int)(12f - match.musicSource.time + Time.deltaTime), Text(match.guiObject.transform, "ProgressBar/TextLabel"));
         Assert.Equal(1, ((GameBeat[])Object.FindObjectsOfType(typeof(GameBeat))).Count(b => b.renderer.material.GetColor("_BaseColor") == new Color(0.22352941f, 0.8117647f, 0.96862745f, 1f)));
 
         Finish(Green);
         double score = outcomes.Where(h => !float.IsNaN(h)).Sum(h => Score(h, 1));
         Assert.Equal(score.ToString("F0"), ScoreShown());
-        Assert.Equal("2x", Text(venue.transform, "ComboParent/Value"));
+        Assert.Equal("3x", Text(venue.transform, "ComboParent/Value"));
         // A hit and a punch the recogniser counts each burn 0.175 kcal at resistance 2.
         float calories = (4 + caloriePunches) * 0.175f;
         Assert.Equal(calories.ToString("F3"), Text(venue.transform, "CaloriesParent/Value"));
@@ -362,7 +362,8 @@ public class MatchTests : RingTest
 
         SetStatic(typeof(Singleton<ProfileManager>), "instance", null);
         ProfileTrackModeStats stats = ActiveProfile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Endurance);
-        Assert.Equal(new double[] { (int)score, 1, 80, 2, 4, 12 }, new double[] { stats.BestScore, stats.TimesCompleted, stats.BestAccuracy, stats.BestBeatStreak, stats.TotalPerfectBeats, stats.TotalTimeSeconds });
+        // The run of three hits still going at the end is the best streak.
+        Assert.Equal(new double[] { (int)score, 1, 80, 3, 4, 12 }, new double[] { stats.BestScore, stats.TimesCompleted, stats.BestAccuracy, stats.BestBeatStreak, stats.TotalPerfectBeats, stats.TotalTimeSeconds });
         Assert.Equal(calories, stats.TotalCalories, 3);
     }
 

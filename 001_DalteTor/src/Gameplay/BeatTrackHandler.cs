@@ -929,6 +929,10 @@ namespace Gameplay
         {
             gruntTimer.Stop();
 
+            // A streak still running at the end counts toward the best one.
+            if (trackCombo > maxCombo)
+                maxCombo = trackCombo;
+
             //all beats are finished
             hasMusicTrackFinished = true;
             musicSource.Pause();
