@@ -127,8 +127,8 @@ namespace Gameplay
 						// First toggle off old
 						if(currentBeatAction != BeatAction.Unknown)
 						{
-							// The old object is hidden only when the new beat is not Rest; on Rest
-							// the previous object stays as it is.
+							// The old object is hidden only when the new beat is not Unknown; on
+							// Unknown the previous object stays as it is.
 							if(currentActivePunchObject != null)
 								currentActivePunchObject.SetActive(false);
 							
