@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using DalteTor.Net.ExtremeMotion;
 using UnityEngine;
@@ -41,6 +42,14 @@ public abstract class EngineTest : IDisposable
     protected static void SetStatic(Type type, string field, object value)
     {
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+
+    /// <summary>
+    /// The one folder that the profile store made under this test's data path.
+    /// </summary>
+    protected string SaveFolder()
+    {
+        return Directory.GetDirectories(dataPath).Single();
     }
 
     protected static void RunFrames(int count)

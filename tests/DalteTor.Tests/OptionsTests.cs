@@ -75,7 +75,7 @@ public class OptionsTests : MenuTest
     public void ASpinnerStepsAndRepeatsWhileHeldMusicFollowsLiveSaveWritesTheProfileAndCancelDoesNot()
     {
         Profile profile = SavedOptionsProfile();
-        string file = Path.Combine(dataPath, "BeatBoxer", "UserData0.data");
+        string file = Path.Combine(SaveFolder(), "UserData0.data");
         byte[] before = File.ReadAllBytes(file);
         MusicManager music = GameObjectSingleton<MusicManager>.Instance;
         OptionsScreen screen = Activate(OptionsScene());

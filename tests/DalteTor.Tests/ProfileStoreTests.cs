@@ -7,7 +7,7 @@ public class ProfileStoreTests : EngineTest
 {
     private string SlotFile(int slot)
     {
-        return Path.Combine(dataPath, "BeatBoxer", "UserData" + slot + ".data");
+        return Path.Combine(SaveFolder(), "UserData" + slot + ".data");
     }
 
     private static ProfileManager Reload()
@@ -56,7 +56,7 @@ public class ProfileStoreTests : EngineTest
     [Fact]
     public void AFileWithTheOlderSixEntryHeaderLoadsItsProfile()
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(SlotFile(1)));
+        Reload();
         using (BinaryWriter writer = new BinaryWriter(File.Create(SlotFile(1))))
         {
             writer.Write(6);
@@ -80,7 +80,7 @@ public class ProfileStoreTests : EngineTest
             writer.Write(0);
         }
 
-        Profile loaded = Singleton<ProfileManager>.Instance.GetProfile(1);
+        Profile loaded = Reload().GetProfile(1);
 
         Assert.Equal("Old Timer", loaded.Name);
         Assert.Equal(52, loaded.Age);
@@ -98,6 +98,6 @@ public class ProfileStoreTests : EngineTest
         manager.SaveActiveProfile();
         manager.SetActiveProfile(3);
 
-        Assert.Empty(Directory.GetFiles(Path.Combine(dataPath, "BeatBoxer")));
+        Assert.Empty(Directory.GetFiles(SaveFolder()));
     }
 }

@@ -213,7 +213,7 @@ public class ShopTests : EngineTest
     public void TooFewCoinsAndAnUnownedCharacterChangeNothingAndOnlyOwnedItemsEquip()
     {
         Profile profile = Shop(200);
-        string save = Path.Combine(dataPath, "BeatBoxer", "UserData0.data");
+        string save = Path.Combine(SaveFolder(), "UserData0.data");
 
         Press("CharacterPanel/CharacterButton_Disco");
         Assert.Equal("500 [Credits]", Label("PriceLabel"));
