@@ -493,8 +493,10 @@ public class VenueShopScene : ShopScene
 		SetAvatarHoverExit(retroVenueBox.gameObject);
 		SetAvatarHoverExit(streetVenueBox.gameObject);
 		SetAvatarHoverExit(dubFXVenueBox.gameObject);
-		SetAvatarHoverExit(scrollDownBox.gameObject);
-		SetAvatarHoverExit(scrollUpBox.gameObject);
+		if (scrollDownBox != null)
+			SetAvatarHoverExit(scrollDownBox.gameObject);
+		if (scrollUpBox != null)
+			SetAvatarHoverExit(scrollUpBox.gameObject);
 		itemName.text = selectedItemName;
 		itemDescription.text = selectedItemDescription;
 		itemPrice.text = selectedItemPrice;

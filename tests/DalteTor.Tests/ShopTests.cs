@@ -210,6 +210,18 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
+    public void LeavingAVenueBoxPutsBackTheSelectedVenuesText()
+    {
+        Shop(0);
+        Press("EnvironmentOptionsTab");
+        UISelectableBox disco = root.transform.Find("EnvironmentPanel/VenueButton_Disco").GetComponent<UISelectableBox>();
+        disco.OnCursorEntered(disco);
+        Assert.Equal("Disco Gym 750 [Credits]", Label("BioName") + " " + Label("PriceLabel"));
+        disco.OnCursorExited(disco);
+        Assert.Equal("The Arena Unlocked!", Label("BioName") + " " + Label("PriceLabel"));
+    }
+
+    [Fact]
     public void TooFewCoinsAndAnUnownedCharacterChangeNothingAndOnlyOwnedItemsEquip()
     {
         Profile profile = Shop(200);
