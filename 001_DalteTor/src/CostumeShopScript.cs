@@ -316,6 +316,7 @@ public class CostumeShopScript : MonoBehaviour {
 		backSprite.spriteName = "UI_Char_Backing_Cards";
 		
 		UISprite shirtSprite = GUIHelper.FindWidgetByName<UISprite>(button.transform, "Sprite_Costume");
+		shirtSprite.gameObject.SetActive(true);
 		
 		if (themeSelectedID == "themeDefault") {
 			if (index == 1) {

@@ -189,6 +189,8 @@ public class ShopTests : EngineTest
         Press("CharacterPanel/CostumeButtonParent/CostumeButton_Two");
         Assert.Equal("Raver Variation 2 100 [Credits]", Label("BioName") + " " + Label("PriceLabel"));
         Press("CharacterPanel/BuyButton");
+        // The bought slot shows its costume again under the popup.
+        Assert.True(root.transform.Find("CharacterPanel/CostumeButtonParent/CostumeButton_Two/Sprite_Costume").gameObject.activeSelf);
         Press("GenericPopup/CancelButton");
 
         Press("EnvironmentOptionsTab");
