@@ -743,7 +743,7 @@ public class CostumeShopScript : MonoBehaviour {
 		characterShopScene.EnableAllButtons();
 		SetButtonTargets(ofTheme);
 		if (Singleton<ProfileManager>.Instance.ActiveProfile.GetActiveItem("t").ID == ofTheme) {
-			SetCharacterMaterial(currentCostumeSelected.ID, true);
+			SetCharacterMaterial(Singleton<ProfileManager>.Instance.ActiveProfile.GetActiveItem("c").ID, true);
 		}
 		else {
 			string costumeID = GetMaterialWornID(ofTheme);

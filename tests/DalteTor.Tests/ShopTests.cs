@@ -209,6 +209,12 @@ public class ShopTests : EngineTest
         Assert.Equal(new[] { "themeRetro", "clothesRetro2", "venueDisco" }, saved.UnlockedItems.Where(i => i.IsEquipped).Select(i => i.ID));
         Assert.True(saved.IsItemUnlocked("clothesRetro1"));
         Assert.Equal(1, saved.GetAchievementByID("ACH64").Badges);
+
+        // Opened again, the shop dresses the character in the equipped costume.
+        UnityEngine.Object.Destroy(root);
+        RunFrames(1);
+        Shop(910);
+        Assert.Equal("MAT_Disco_02 (Instance)", root.transform.Find("CharacterPanel/ParentRetro/disco_high").GetComponent<SkinnedMeshRenderer>().sharedMaterial.name);
     }
 
     [Fact]
