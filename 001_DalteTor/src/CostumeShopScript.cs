@@ -964,12 +964,13 @@ public class CostumeShopScript : MonoBehaviour {
 	
 	#region Setting Panel Button Targets
 	/// <summary>
-	/// Records the theme, turns all four buttons on and shows labels, then per theme either turns
-	/// everything off when the theme is not owned, or marks each slot locked or unlocked and hooks
-	/// its handlers.
+	/// Records the theme, unhooks the handlers of any earlier call, turns all four buttons on and
+	/// shows labels, then per theme either turns everything off when the theme is not owned, or
+	/// marks each slot locked or unlocked and hooks its handlers.
 	/// </summary>
 	public void SetButtonTargets(string themeID) {
 		themeSelectedID = themeID;
+		DisableButtonTargets();
 		TurnButtonCompletelyOn(buttonOneBox);
 		TurnButtonCompletelyOn(buttonTwoBox);
 		TurnButtonCompletelyOn(buttonThreeBox);
@@ -1011,8 +1012,8 @@ public class CostumeShopScript : MonoBehaviour {
 					SetImageUnlocked(buttonOne);
 				}
 				
-				// Handlers are added with +=; a second call without DisableButtonTargets in
-				// between would subscribe them twice and fire each handler twice.
+				// Handlers are added with +=; the DisableButtonTargets call at the top keeps a
+				// second call from subscribing them twice.
 				buttonOneBox.OnPressed += new UIHandler(OnCostumeOnePressed);
 				buttonOneBox.OnCursorEntered += new UIHandler(OnCostumeOneEntered);
 				buttonOneBox.OnCursorExited += new UIHandler(OnBoxExited);
