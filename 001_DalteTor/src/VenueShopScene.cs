@@ -292,6 +292,7 @@ public class VenueShopScene : ShopScene
 			selectionCursor.RegisterContainer(discoVenueBox);
 			selectionCursor.RegisterContainer(retroVenueBox);
 			selectionCursor.RegisterContainer(streetVenueBox);
+			selectionCursor.RegisterContainer(dubFXVenueBox);
 			selectionCursor.RegisterContainer(buyBox);
 			selectionCursor.RegisterContainer(equipBox);
 		}
