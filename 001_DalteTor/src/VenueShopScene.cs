@@ -571,6 +571,7 @@ public class VenueShopScene : ShopScene
 
 				Singleton<ProfileManager>.Instance.ActiveProfile.CoinsEarned -= currentVenueSelected.Price;
 				Singleton<ProfileManager>.Instance.ActiveProfile.AddNewItemUnlocked(currentVenueSelected.ID);
+				SetSelectedData(currentVenueSelected);
 				Singleton<ProfileManager>.Instance.ActiveProfile.SetVenueAsEquipped(currentVenueSelected.ID);
 				ShowVenueAvatar(currentVenueSelected.ID,true,false);
 				SetAvatarSpriteUnlocked(currentVenueSelected.ID);
