@@ -113,13 +113,15 @@ public class ShopTests : EngineTest
         {
             Add(Box(column, "CostumeButton_" + slot, "Sprite_BG", "Sprite_Costume"), "Label", typeof(UILabel));
         }
-        // Each character model wears its first costume; the Disco and Retro names cross.
+        // Each character model, hidden until the screen shows it, wears its first costume; the
+        // Disco and Retro names cross.
         string[] meshes = { "default_high", "retro_high", "disco_high", "cool_high", "DUBFX" };
         string[] firstMaterials = { "MAT_Default_01", "MAT_Retro_01", "MAT_Disco_01", "MAT_Street_01", "Dub_FX_Base" };
         for (int i = 0; i < Kinds.Length; i++)
         {
             GameObject model = Add(panel, "Parent" + Kinds[i]);
             characters.characterPrefabs.Add(model);
+            model.SetActive(false);
             Add(model, meshes[i], typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().material = Material(firstMaterials[i]);
         }
         foreach (string set in new[] { "Default", "Retro", "Disco", "Street" })
