@@ -604,8 +604,10 @@ public class CharacterShopScene : ShopScene
 		SetAvatarHoverExit(retroCharacterBox.gameObject);
 		SetAvatarHoverExit(streetCharacterBox.gameObject);
 		SetAvatarHoverExit(dubFXCharacterBox.gameObject);
-		SetAvatarHoverExit(scrollUpBox.gameObject);
-		SetAvatarHoverExit(scrollDownBox.gameObject);
+		if (scrollUpBox != null)
+			SetAvatarHoverExit(scrollUpBox.gameObject);
+		if (scrollDownBox != null)
+			SetAvatarHoverExit(scrollDownBox.gameObject);
 		
 		this.itemName.text = selectedItemName;
 		this.itemDescription.text = selectedItemDescription;

@@ -220,9 +220,16 @@ public class ShopTests : EngineTest
     }
 
     [Fact]
-    public void LeavingAVenueBoxPutsBackTheSelectedVenuesText()
+    public void LeavingABoxPutsBackTheSelectedItemsText()
     {
         Shop(0);
+        UISelectableBox retro = root.transform.Find("CharacterPanel/CharacterButton_Retro").GetComponent<UISelectableBox>();
+        string selected = Label("BioName");
+        retro.OnCursorEntered(retro);
+        Assert.NotEqual(selected, Label("BioName"));
+        retro.OnCursorExited(retro);
+        Assert.Equal(selected, Label("BioName"));
+
         Press("EnvironmentOptionsTab");
         UISelectableBox disco = root.transform.Find("EnvironmentPanel/VenueButton_Disco").GetComponent<UISelectableBox>();
         disco.OnCursorEntered(disco);
