@@ -292,6 +292,7 @@ public class VenueShopScene : ShopScene
 			selectionCursor.RegisterContainer(discoVenueBox);
 			selectionCursor.RegisterContainer(retroVenueBox);
 			selectionCursor.RegisterContainer(streetVenueBox);
+			selectionCursor.RegisterContainer(dubFXVenueBox);
 			selectionCursor.RegisterContainer(buyBox);
 			selectionCursor.RegisterContainer(equipBox);
 		}
@@ -493,8 +494,10 @@ public class VenueShopScene : ShopScene
 		SetAvatarHoverExit(retroVenueBox.gameObject);
 		SetAvatarHoverExit(streetVenueBox.gameObject);
 		SetAvatarHoverExit(dubFXVenueBox.gameObject);
-		SetAvatarHoverExit(scrollDownBox.gameObject);
-		SetAvatarHoverExit(scrollUpBox.gameObject);
+		if (scrollDownBox != null)
+			SetAvatarHoverExit(scrollDownBox.gameObject);
+		if (scrollUpBox != null)
+			SetAvatarHoverExit(scrollUpBox.gameObject);
 		itemName.text = selectedItemName;
 		itemDescription.text = selectedItemDescription;
 		itemPrice.text = selectedItemPrice;
@@ -568,6 +571,7 @@ public class VenueShopScene : ShopScene
 
 				Singleton<ProfileManager>.Instance.ActiveProfile.CoinsEarned -= currentVenueSelected.Price;
 				Singleton<ProfileManager>.Instance.ActiveProfile.AddNewItemUnlocked(currentVenueSelected.ID);
+				SetSelectedData(currentVenueSelected);
 				Singleton<ProfileManager>.Instance.ActiveProfile.SetVenueAsEquipped(currentVenueSelected.ID);
 				ShowVenueAvatar(currentVenueSelected.ID,true,false);
 				SetAvatarSpriteUnlocked(currentVenueSelected.ID);

@@ -113,13 +113,15 @@ public class ShopTests : EngineTest
         {
             Add(Box(column, "CostumeButton_" + slot, "Sprite_BG", "Sprite_Costume"), "Label", typeof(UILabel));
         }
-        // Each character model wears its first costume; the Disco and Retro names cross.
+        // Each character model, hidden until the screen shows it, wears its first costume; the
+        // Disco and Retro names cross.
         string[] meshes = { "default_high", "retro_high", "disco_high", "cool_high", "DUBFX" };
         string[] firstMaterials = { "MAT_Default_01", "MAT_Retro_01", "MAT_Disco_01", "MAT_Street_01", "Dub_FX_Base" };
         for (int i = 0; i < Kinds.Length; i++)
         {
             GameObject model = Add(panel, "Parent" + Kinds[i]);
             characters.characterPrefabs.Add(model);
+            model.SetActive(false);
             Add(model, meshes[i], typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().material = Material(firstMaterials[i]);
         }
         foreach (string set in new[] { "Default", "Retro", "Disco", "Street" })
@@ -189,6 +191,8 @@ public class ShopTests : EngineTest
         Press("CharacterPanel/CostumeButtonParent/CostumeButton_Two");
         Assert.Equal("Raver Variation 2 100 [Credits]", Label("BioName") + " " + Label("PriceLabel"));
         Press("CharacterPanel/BuyButton");
+        // The bought slot shows its costume again under the popup.
+        Assert.True(root.transform.Find("CharacterPanel/CostumeButtonParent/CostumeButton_Two/Sprite_Costume").gameObject.activeSelf);
         Press("GenericPopup/CancelButton");
 
         Press("EnvironmentOptionsTab");
@@ -207,6 +211,31 @@ public class ShopTests : EngineTest
         Assert.Equal(new[] { "themeRetro", "clothesRetro2", "venueDisco" }, saved.UnlockedItems.Where(i => i.IsEquipped).Select(i => i.ID));
         Assert.True(saved.IsItemUnlocked("clothesRetro1"));
         Assert.Equal(1, saved.GetAchievementByID("ACH64").Badges);
+
+        // Opened again, the shop dresses the character in the equipped costume.
+        UnityEngine.Object.Destroy(root);
+        RunFrames(1);
+        Shop(910);
+        Assert.Equal("MAT_Disco_02 (Instance)", root.transform.Find("CharacterPanel/ParentRetro/disco_high").GetComponent<SkinnedMeshRenderer>().sharedMaterial.name);
+    }
+
+    [Fact]
+    public void LeavingABoxPutsBackTheSelectedItemsText()
+    {
+        Shop(0);
+        UISelectableBox retro = root.transform.Find("CharacterPanel/CharacterButton_Retro").GetComponent<UISelectableBox>();
+        string selected = Label("BioName");
+        retro.OnCursorEntered(retro);
+        Assert.NotEqual(selected, Label("BioName"));
+        retro.OnCursorExited(retro);
+        Assert.Equal(selected, Label("BioName"));
+
+        Press("EnvironmentOptionsTab");
+        UISelectableBox disco = root.transform.Find("EnvironmentPanel/VenueButton_Disco").GetComponent<UISelectableBox>();
+        disco.OnCursorEntered(disco);
+        Assert.Equal("Disco Gym 750 [Credits]", Label("BioName") + " " + Label("PriceLabel"));
+        disco.OnCursorExited(disco);
+        Assert.Equal("The Arena Unlocked!", Label("BioName") + " " + Label("PriceLabel"));
     }
 
     [Fact]
