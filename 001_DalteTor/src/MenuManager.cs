@@ -265,11 +265,11 @@ public class MenuManager : GameObjectSingleton<MenuManager>
 
         GameObject[] rootObjs = GameObject.FindGameObjectsWithTag("UIScene");
         GameObject rootObj = null;
-        // The new root is the first "UIScene" object that isn't the current one; if several new
-        // ones exist, which one is taken depends on search order.
+        // The new root is the first "UIScene" object that is neither the current one nor one still
+        // sliding in; if several new ones exist, which one is taken depends on search order.
         foreach (GameObject obj in rootObjs)
         {
-            if (obj != currentUIRoot)
+            if (obj != currentUIRoot && obj != nextUIRoot)
             {
                 rootObj = obj;
                 break;
@@ -292,6 +292,11 @@ public class MenuManager : GameObjectSingleton<MenuManager>
             }
             else
             {
+                // A slide still running ends first, so its incoming screen is the one slid out.
+                if (nextUIRoot != null)
+                {
+                    TransitionFinished();
+                }
                 nextUIRoot = rootObj;
                 rootObj.transform.position = secondUIWorldPos;
             }

@@ -88,6 +88,32 @@ public class StartAndNavigationTests : EngineTest
     }
 
     [Fact]
+    public void ASceneChosenDuringASlideSlidesInNextAndNoRootIsLeftBehind()
+    {
+        GameObject mainMenu = null;
+        GameObject options = null;
+        GameObject shop = null;
+        scenes["Main_Menu_Scene"] = () => mainMenu = UIScene("Main_Menu_Scene");
+        scenes["Options_Scene"] = () => options = UIScene("Options_Scene");
+        scenes["Shop_Scene"] = () => shop = UIScene("Shop_Scene");
+        MenuManager manager = GameObjectSingleton<MenuManager>.Instance;
+        manager.ChangeToMenuScene("Main_Menu_Scene");
+        RunFrames(2);
+        manager.ChangeScene("Options_Scene");
+        RunFrames(30);
+        Assert.True(manager.IsTransitioning);
+
+        manager.ChangeScene("Shop_Scene");
+        RunFrames(200);
+
+        Assert.False(manager.IsTransitioning);
+        Assert.True(mainMenu == null && options == null);
+        Assert.Equal(new Vector3(1000f, 0f, 0f), shop.transform.position);
+        Assert.Equal(0f, shop.transform.Find("PanelParent").localPosition.x);
+        Assert.Equal("Shop_Scene", manager.LastSceneLoadedName);
+    }
+
+    [Fact]
     public void ChangeSceneBackSlidesFromTheLeftAndPopLastSceneRemovesTheRoot()
     {
         GameObject first = null;
