@@ -274,6 +274,7 @@ public class CalibrationScreen : MenuScreenBase
 
         calibratedFrames = 0;
         calibrationPassed = false;
+        changeScreenStarted = false;
 
         if (cameraOutputObject != null)
         {

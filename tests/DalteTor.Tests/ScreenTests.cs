@@ -383,6 +383,27 @@ public class ScreenTests : ScreenTest
         Assert.Equal(new[] { "Gameplay_Scene" }, loadedLevels);
     }
 
+    [Fact]
+    public void CalibrationShownAgainAfterItPassedStartsTheMatchWhenPassedAgain()
+    {
+        GameObject root;
+        GameObject personImage;
+        Calibration(out root, out personImage);
+        root.SetActive(true);
+        RunFrames(155);
+        Generator.Instance.Feed(Skeleton(TrackingState.Tracked, 2f));
+        RunFrames(45);
+        root.SetActive(false);
+        RunFrames(90);
+        Assert.Empty(loadedLevels);
+
+        root.SetActive(true);
+        RunFrames(155);
+        Generator.Instance.Feed(Skeleton(TrackingState.Tracked, 2f));
+        RunFrames(135);
+        Assert.Equal(new[] { "Gameplay_Scene" }, loadedLevels);
+    }
+
     /// <summary>
     /// Over a paused match the calibration scene closes itself; from the main menu or workout
     /// it goes to the tutorial (the match is tested above).
