@@ -91,6 +91,10 @@ public class MenuScreenBase : MonoBehaviour
         {
             backIcon.gameObject.SetActive(icon);
         }
+        if (profileLabel != null)
+        {
+            profileLabel.gameObject.SetActive(userName);
+        }
         if (!closeButton)
         {
             UISelectableBox closeButton1 = GUIHelper.FindWidgetByName<UISelectableBox>(transform, "ExitButton");
