@@ -365,7 +365,7 @@ public class UISelectionCursor : UIControl
 			}
 		}
 		
-		bool invalid = normalisedScreenPos.x < 0f && normalisedScreenPos.y < 0f ? false : true;
+		bool invalid = normalisedScreenPos.x < 0f && normalisedScreenPos.y < 0f;
 		
 		// Raised only when the flag changes, not every frame.
 		if (invalid != handTrackingInvalid)

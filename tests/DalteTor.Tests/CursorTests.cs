@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DalteTor.Net.ExtremeMotion;
 using DalteTor.Net.ExtremeMotion.Data;
 using UnityEngine;
@@ -77,6 +78,26 @@ public class CursorTests : ScreenTest
         RunFrames(15);
         Assert.Equal(1, presses);
         Assert.Same(play, pressed);
+    }
+
+    [Fact]
+    public void InMotionModeTheCursorReportsTheHandLostAndThenFoundAgain()
+    {
+        GameObject root = new GameObject("UI Root", typeof(UIRoot));
+        root.SetActive(false);
+        UISelectionCursor cursor = CameraAndCursor(root);
+        root.SetActive(true);
+        List<bool> reports = new List<bool>();
+        cursor.HandTrackingValidChanged += valid => reports.Add(valid);
+        UISelectionCursor.UseMotionTracking = true;
+
+        foreach (Vector2 hand in new[] { new Vector2(0.5f, 0.5f), new Vector2(-1f, -1f), new Vector2(0.5f, 0.5f) })
+        {
+            SetStatic(typeof(CameraToScreenManager), "normalisedScreenPos", hand);
+            RunFrames(2);
+        }
+
+        Assert.Equal(new[] { false, true }, reports);
     }
 
     [Fact]
