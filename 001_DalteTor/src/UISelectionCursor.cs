@@ -57,7 +57,7 @@ public class UISelectionCursor : UIControl
 		// After 1.0 the timer sets selectionIndicatorStarted, and only then does dwell time start
 		// adding up toward selectionTimeout.
 		selectionStartTimer.targetTime = 1.0f;
-		selectionStartTimer.Start(false, true);
+		selectionStartTimer.Start(false, false);
 	}
 			
 	public override void OnControlStart()
@@ -100,7 +100,7 @@ public class UISelectionCursor : UIControl
 		{
 			if(currentContainer != null && selectionIndicatorStarted)
 			{
-				currentSelectionTime += Time.fixedDeltaTime;
+				currentSelectionTime += Time.deltaTime;
 			}
 			
 			// OnSelectContainer ends in StopSelecting, which zeroes the time, so one dwell gives
@@ -170,7 +170,7 @@ public class UISelectionCursor : UIControl
 		currentContainer = selectedContainer;
 		currentSelectionTime = 0f;
 		SetCurrentContainerVisuallySelected(true);
-		selectionStartTimer.Start(false, true);
+		selectionStartTimer.Start(false, false);
 	}
 	
 	private void StopSelecting ()

@@ -73,9 +73,10 @@ public class CursorTests : ScreenTest
         RunFrames(3);
         Assert.Equal(play.collider.bounds.center, cursor.transform.position);
 
-        RunFrames(190);
+        // One second before the dwell starts, then three seconds of dwell, at any frame rate.
+        RunFrames(235);
         Assert.Equal(0, presses);
-        RunFrames(15);
+        RunFrames(10);
         Assert.Equal(1, presses);
         Assert.Same(play, pressed);
     }
