@@ -255,11 +255,12 @@ public class Profile : IGameSerialize
     /// </summary>
     private void Reset()
     {
-        // Unlocked items, options and the tutorial, Facebook and shop objects are not cleared.
-        // Load overwrites the scalar sections, but unlockedItems is appended to on each call.
+        // Options and the tutorial, Facebook and shop objects are not cleared. Load overwrites the
+        // scalar sections.
         profileSessions.Clear();
         profileTracks.Clear();
         profileAchievementMap.Clear();
+        unlockedItems.Clear();
     }
 
     /// <summary>

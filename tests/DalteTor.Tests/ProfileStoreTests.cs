@@ -51,6 +51,15 @@ public class ProfileStoreTests : EngineTest
         Assert.Equal(0.5f, loaded.GetAchievementByID("ACH05").CurrentBadgeProgress);
         Assert.Equal("venueDisco", loaded.GetActiveItem("v").ID);
         Assert.False(Reload().GetProfile(0).IsValid);
+
+        using (BinaryReader reader = new BinaryReader(File.OpenRead(SlotFile(2))))
+        {
+            SaveHelper saveHelper = new SaveHelper();
+            saveHelper.Load(reader);
+            loaded.Load(reader, saveHelper);
+        }
+        Assert.Single(loaded.Sessions);
+        Assert.Single(loaded.UnlockedItems);
     }
 
     [Fact]
