@@ -97,6 +97,10 @@ public class ProfileStatsCharacterEnabler : MonoBehaviour {
 				renderer.material = currentCostume;
 			}
 		}
+		// Hide the character shown last time, so only the active one is displayed
+		foreach (GameObject character in characterPrefabs) {
+			character.SetActive(false);
+		}
 		currentChar.SetActive(true);
 		
 		// Hack to make the 3D renderer update correctly

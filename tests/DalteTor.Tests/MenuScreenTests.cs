@@ -339,10 +339,13 @@ public class MenuScreenTests : MenuTest
         }
         ProfileStatsCharacterEnabler character = stats.AddComponent<ProfileStatsCharacterEnabler>();
         character.camera3D = screen.camera3D;
-        GameObject boxer = Child(stats, "ParentDefault");
-        boxer.SetActive(false);
-        Child(boxer, "default_high", typeof(SkinnedMeshRenderer));
-        character.characterPrefabs.Add(boxer);
+        foreach (string[] names in new[] { new[] { "ParentDefault", "default_high" }, new[] { "ParentDisco", "retro_high" } })
+        {
+            GameObject boxer = Child(stats, names[0]);
+            boxer.SetActive(false);
+            Child(boxer, names[1], typeof(SkinnedMeshRenderer));
+            character.characterPrefabs.Add(boxer);
+        }
         character.costumeMaterials.Add(new Material((Shader)null) { name = "MAT_Default_01" });
 
         GameObject achievements = Child(root, "AchievementsScreenParent", typeof(AchievementsScreen));
@@ -392,9 +395,13 @@ public class MenuScreenTests : MenuTest
         Assert.False(Find(screen, "ProfileStatsParent").activeSelf);
         Assert.Equal("UI_MenuTabs_Active", Widget<UISprite>(screen, "AchievementsTab/Sprite_BG").spriteName);
         Assert.True(Find(screen, "Rows").transform.GetChildCount() > 0);
+        profile.AddNewItemUnlocked("themeDisco");
+        profile.SetThemeAsEquipped("themeDisco");
         Press(screen, "ProfileStatsTab");
         Assert.True(Find(screen, "ProfileStatsParent").activeSelf);
         Assert.False(Find(screen, "AchievementsScreenParent").activeSelf);
+        Assert.True(Find(screen, "ParentDisco").activeSelf);
+        Assert.False(Find(screen, "ParentDefault").activeSelf);
     }
 
     [Fact]
