@@ -154,15 +154,14 @@ public class ProfileStatsScreen : MenuScreenBase {
 				if (trackMode.BestBeatStreak > this.bestBeatStreak) {
 					this.bestBeatStreak = trackMode.BestBeatStreak;
 				}
-				// Modes never completed add nothing to the sum but still count toward the divisor,
-				// pulling the average down. Example: accuracies 80 and unplayed give (80 + 0) / 2
-				// = 40.
+				// Modes never completed count neither in the sum nor in the divisor. Example:
+				// accuracies 80 and unplayed give 80 / 1 = 80.
 				if (trackMode.TimesCompleted > 0) {
 					// Mean accuracy of this mode across its completions. If both operands are
 					// integers this divides as integers before adding.
 					averagePercentage += trackMode.TotalAccuracy/trackMode.TimesCompleted;
+					averageCount++;
 				}
-				averageCount++;
 				totalPerfectBeats += trackMode.TotalPerfectBeats;
 			}
 		}

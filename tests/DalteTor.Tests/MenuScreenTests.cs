@@ -377,13 +377,11 @@ public class MenuScreenTests : MenuTest
         flow.TotalScore = 1000; flow.BestScore = 700; flow.BestBeatStreak = 31; flow.TotalAccuracy = 170; flow.TimesCompleted = 2; flow.TotalPerfectBeats = 12;
         ProfileTrackModeStats rain = profile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Endurance);
         rain.TotalScore = 500; rain.BestScore = 900; rain.BestBeatStreak = 5; rain.TotalAccuracy = 90; rain.TimesCompleted = 1; rain.TotalPerfectBeats = 3;
-        int modes = 0;
-        profile.Tracks.ForEach(track => modes += track.TrackModeStats.Count);
+        profile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Interval).TotalCalories = 20f;
 
         ProfileStatsScreen screen = Activate(ProfileStatsScene());
 
-        string hits = (int)((85f + 90f) / modes) + " Percent";
-        Assert.Equal(new[] { "Ana", "150 Calories", "1500 Points", "900 Points", "12m 5s", "100 Calories", "75 Calories", "31 Beats", hits, "15 Beats" }, StatTexts(screen));
+        Assert.Equal(new[] { "Ana", "150 Calories", "1500 Points", "900 Points", "12m 5s", "100 Calories", "75 Calories", "31 Beats", "87 Percent", "15 Beats" }, StatTexts(screen));
         Assert.True(Find(screen, "ParentDefault").activeSelf);
         Assert.Equal("MAT_Default_01", Find(screen, "default_high").GetComponent<SkinnedMeshRenderer>().sharedMaterial.name);
         Assert.False(screen.camera3D.enabled);
