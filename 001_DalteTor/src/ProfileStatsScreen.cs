@@ -157,9 +157,8 @@ public class ProfileStatsScreen : MenuScreenBase {
 				// Modes never completed count neither in the sum nor in the divisor. Example:
 				// accuracies 80 and unplayed give 80 / 1 = 80.
 				if (trackMode.TimesCompleted > 0) {
-					// Mean accuracy of this mode across its completions. If both operands are
-					// integers this divides as integers before adding.
-					averagePercentage += trackMode.TotalAccuracy/trackMode.TimesCompleted;
+					// Mean accuracy of this mode across its completions, kept with its fraction.
+					averagePercentage += (float)trackMode.TotalAccuracy/trackMode.TimesCompleted;
 					averageCount++;
 				}
 				totalPerfectBeats += trackMode.TotalPerfectBeats;
