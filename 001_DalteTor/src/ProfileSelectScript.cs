@@ -389,7 +389,7 @@ public class ProfileSelectScript : MenuScreenBase {
 					for(int i = Singleton<ProfileManager>.Instance.ActiveProfile.Sessions.Count - 1; i >= 0; i--)
 					{
 						ProfileSession session = Singleton<ProfileManager>.Instance.ActiveProfile.Sessions[i];
-						if(session.StartDateTime.Date > startDate.Date)
+						if(session.StartDateTime.Date >= startDate.Date)
 						{
 							if(session.StartDateTime.Date < endDate.Date)
 							{
