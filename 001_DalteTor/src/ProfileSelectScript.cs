@@ -54,7 +54,8 @@ public class ProfileSelectScript : MenuScreenBase {
 		// screen cannot steal keys.
 		if(textEntryInput != null && !nameEntryComplete)
 		{
-			if(Input.GetKey(KeyCode.Escape))
+			// Escape cancels only a shown name entry, never a running token check.
+			if(showingNameEntryOverlay && Input.GetKey(KeyCode.Escape))
 			{
 				textEntryInput.text = string.Empty;
 				OnTextEntryCancelled();
