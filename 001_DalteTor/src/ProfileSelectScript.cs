@@ -81,10 +81,9 @@ public class ProfileSelectScript : MenuScreenBase {
 		GameObject.Destroy(tempBox);
 		
 		float totalSize = boxWidth * Singleton<ProfileManager>.Instance.MaxProfiles;
-		// The padding is counted once per box, one more gap than the boxes actually have. For
-		// example, 4 boxes 100 wide with padding 10 give a board of 440, a first centre of -170
-		// and centres spaced 110 apart.
-		float boardSize = totalSize + (profileBoxPadding* Singleton<ProfileManager>.Instance.MaxProfiles);
+		// The padding is counted once per gap between boxes. For example, 4 boxes 100 wide with
+		// padding 10 give a board of 430, a first centre of -165 and centres spaced 110 apart.
+		float boardSize = totalSize + (profileBoxPadding* (Singleton<ProfileManager>.Instance.MaxProfiles - 1));
 		
 		// Need to centralise it with half the total size
 		float startPosition = -boardSize * 0.5f;
