@@ -69,8 +69,8 @@ public class ProfileStatsCharacterEnabler : MonoBehaviour {
 		}
 		if (currentCostume != null) {
 			// Each character has its own child mesh that takes the costume. A costume is only
-			// applied to the five character IDs listed here.
-			if(characterID=="themeDefault")
+			// applied to the five character IDs listed here; no ID means the default character.
+			if(characterID=="themeDefault" || characterID==null)
 			{
 				GameObject myGameObject = GUIHelper.FindGameObjectByName(currentChar.transform,"default_high");
 				SkinnedMeshRenderer renderer = (SkinnedMeshRenderer)myGameObject.GetComponent(typeof(SkinnedMeshRenderer));
