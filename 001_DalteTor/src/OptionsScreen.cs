@@ -189,8 +189,8 @@ public class OptionsScreen : MenuScreenBase
             yuckFB.SaveOptions();
         }
 
-        // Nothing is persisted until this call; Cancel skips SaveOptions entirely, though music
-        // volume already changed live.
+        // Nothing is persisted until this call; Cancel skips SaveOptions entirely and puts the
+        // music volume, changed live, back to the saved one.
         Singleton<ProfileManager>.Instance.SaveActiveProfile();
     }
 
@@ -207,6 +207,10 @@ public class OptionsScreen : MenuScreenBase
 
     private void OnCancel(object sender)
     {
+        if (musicManager != null)
+        {
+            musicManager.MusicVolume = Singleton<ProfileManager>.Instance.ActiveProfile.Options.MusicVolume / 100.0f;
+        }
         GoBack();
     }
 
