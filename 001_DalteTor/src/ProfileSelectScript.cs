@@ -54,7 +54,8 @@ public class ProfileSelectScript : MenuScreenBase {
 		// screen cannot steal keys.
 		if(textEntryInput != null && !nameEntryComplete)
 		{
-			if(Input.GetKey(KeyCode.Escape))
+			// Escape cancels only a shown name entry, never a running token check.
+			if(showingNameEntryOverlay && Input.GetKey(KeyCode.Escape))
 			{
 				textEntryInput.text = string.Empty;
 				OnTextEntryCancelled();
@@ -80,10 +81,9 @@ public class ProfileSelectScript : MenuScreenBase {
 		GameObject.Destroy(tempBox);
 		
 		float totalSize = boxWidth * Singleton<ProfileManager>.Instance.MaxProfiles;
-		// The padding is counted once per box, one more gap than the boxes actually have. For
-		// example, 4 boxes 100 wide with padding 10 give a board of 440, a first centre of -170
-		// and centres spaced 110 apart.
-		float boardSize = totalSize + (profileBoxPadding* Singleton<ProfileManager>.Instance.MaxProfiles);
+		// The padding is counted once per gap between boxes. For example, 4 boxes 100 wide with
+		// padding 10 give a board of 430, a first centre of -165 and centres spaced 110 apart.
+		float boardSize = totalSize + (profileBoxPadding* (Singleton<ProfileManager>.Instance.MaxProfiles - 1));
 		
 		// Need to centralise it with half the total size
 		float startPosition = -boardSize * 0.5f;
@@ -389,7 +389,7 @@ public class ProfileSelectScript : MenuScreenBase {
 					for(int i = Singleton<ProfileManager>.Instance.ActiveProfile.Sessions.Count - 1; i >= 0; i--)
 					{
 						ProfileSession session = Singleton<ProfileManager>.Instance.ActiveProfile.Sessions[i];
-						if(session.StartDateTime.Date > startDate.Date)
+						if(session.StartDateTime.Date >= startDate.Date)
 						{
 							if(session.StartDateTime.Date < endDate.Date)
 							{

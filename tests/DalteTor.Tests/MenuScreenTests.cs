@@ -339,10 +339,13 @@ public class MenuScreenTests : MenuTest
         }
         ProfileStatsCharacterEnabler character = stats.AddComponent<ProfileStatsCharacterEnabler>();
         character.camera3D = screen.camera3D;
-        GameObject boxer = Child(stats, "ParentDefault");
-        boxer.SetActive(false);
-        Child(boxer, "default_high", typeof(SkinnedMeshRenderer));
-        character.characterPrefabs.Add(boxer);
+        foreach (string[] names in new[] { new[] { "ParentDefault", "default_high" }, new[] { "ParentDisco", "retro_high" } })
+        {
+            GameObject boxer = Child(stats, names[0]);
+            boxer.SetActive(false);
+            Child(boxer, names[1], typeof(SkinnedMeshRenderer));
+            character.characterPrefabs.Add(boxer);
+        }
         character.costumeMaterials.Add(new Material((Shader)null) { name = "MAT_Default_01" });
 
         GameObject achievements = Child(root, "AchievementsScreenParent", typeof(AchievementsScreen));
@@ -374,13 +377,11 @@ public class MenuScreenTests : MenuTest
         flow.TotalScore = 1000; flow.BestScore = 700; flow.BestBeatStreak = 31; flow.TotalAccuracy = 170; flow.TimesCompleted = 2; flow.TotalPerfectBeats = 12;
         ProfileTrackModeStats rain = profile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Endurance);
         rain.TotalScore = 500; rain.BestScore = 900; rain.BestBeatStreak = 5; rain.TotalAccuracy = 90; rain.TimesCompleted = 1; rain.TotalPerfectBeats = 3;
-        int modes = 0;
-        profile.Tracks.ForEach(track => modes += track.TrackModeStats.Count);
+        profile.GetTrackByIDString("DUB_FX_RAIN").GetStatsForMode(WorkoutMode.Interval).TotalCalories = 20f;
 
         ProfileStatsScreen screen = Activate(ProfileStatsScene());
 
-        string hits = (int)((85f + 90f) / modes) + " Percent";
-        Assert.Equal(new[] { "Ana", "150 Calories", "1500 Points", "900 Points", "12m 5s", "100 Calories", "75 Calories", "31 Beats", hits, "15 Beats" }, StatTexts(screen));
+        Assert.Equal(new[] { "Ana", "150 Calories", "1500 Points", "900 Points", "12m 5s", "100 Calories", "75 Calories", "31 Beats", "87 Percent", "15 Beats" }, StatTexts(screen));
         Assert.True(Find(screen, "ParentDefault").activeSelf);
         Assert.Equal("MAT_Default_01", Find(screen, "default_high").GetComponent<SkinnedMeshRenderer>().sharedMaterial.name);
         Assert.False(screen.camera3D.enabled);
@@ -392,9 +393,13 @@ public class MenuScreenTests : MenuTest
         Assert.False(Find(screen, "ProfileStatsParent").activeSelf);
         Assert.Equal("UI_MenuTabs_Active", Widget<UISprite>(screen, "AchievementsTab/Sprite_BG").spriteName);
         Assert.True(Find(screen, "Rows").transform.GetChildCount() > 0);
+        profile.AddNewItemUnlocked("themeDisco");
+        profile.SetThemeAsEquipped("themeDisco");
         Press(screen, "ProfileStatsTab");
         Assert.True(Find(screen, "ProfileStatsParent").activeSelf);
         Assert.False(Find(screen, "AchievementsScreenParent").activeSelf);
+        Assert.True(Find(screen, "ParentDisco").activeSelf);
+        Assert.False(Find(screen, "ParentDefault").activeSelf);
     }
 
     [Fact]
