@@ -333,6 +333,18 @@ public class TutorialTests : RingTest
     }
 
     [Fact]
+    public void APauseJustAfterTheIntroHolds()
+    {
+        StartTutorial();
+        Play(() => tutorial.gameState == TutorialTrackHandler.GameplayStates.Playing, beat => false);
+        Step(Skeleton(TrackingState.NotTracked, 2f), Frame);
+        Play(() => false, beat => false, 2f);
+
+        Assert.Equal("Pause_Scene", loadedLevels.Last());
+        Assert.Equal(TutorialTrackHandler.GameplayStates.Pause, tutorial.gameState);
+    }
+
+    [Fact]
     public void OnceTheTutorialIsDoneItsReportLeadsToWorkoutSelectOrPlaysItAgain()
     {
         ActiveProfile.HasCompletedTutorial = true;

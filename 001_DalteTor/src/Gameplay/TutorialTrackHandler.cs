@@ -404,10 +404,10 @@ namespace Gameplay
                 characterAnimController.SetWaitingPose(true);
             }
 
-            // This runs every frame after the messages finish, so each frame starts another
-            // StartGame coroutine.
+            // Cleared at once, so the pose messages and StartGame run only once.
             if (gui2D.completedMessages)
             {
+                gui2D.completedMessages = false;
                 ShowPoseMessages();
             }
         }
