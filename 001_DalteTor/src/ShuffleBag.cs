@@ -46,9 +46,9 @@ public class ShuffleBag
             return currentItem;
         }
 
-        // Next(n) returns 0..n-1. The pick comes from below currentPosition and is swapped into
+        // Next(n) returns 0..n-1. The pick comes from 0..currentPosition and is swapped into
         // the drawn tail.
-        int pos = random.Next(currentPosition);
+        int pos = random.Next(currentPosition + 1);
         currentItem = data[pos];
         data[pos] = data[currentPosition];
         data[currentPosition] = currentItem;

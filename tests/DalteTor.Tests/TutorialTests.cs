@@ -345,6 +345,21 @@ public class TutorialTests : RingTest
     }
 
     [Fact]
+    public void TheMessageBagGivesEachItemOnceARoundInAnyOrder()
+    {
+        int[][] rounds = Enumerable.Range(0, 40).Select(r =>
+        {
+            ShuffleBag bag = new ShuffleBag(2);
+            bag.Add(0, 1);
+            bag.Add(1, 1);
+            return new[] { bag.Next(), bag.Next() };
+        }).ToArray();
+
+        Assert.All(rounds, round => Assert.Equal(new[] { 0, 1 }, round.OrderBy(i => i)));
+        Assert.Equal(2, rounds.Select(round => round[0]).Distinct().Count());
+    }
+
+    [Fact]
     public void OnceTheTutorialIsDoneItsReportLeadsToWorkoutSelectOrPlaysItAgain()
     {
         ActiveProfile.HasCompletedTutorial = true;
