@@ -350,6 +350,8 @@ public class MatchTests : RingTest
         double score = outcomes.Where(h => !float.IsNaN(h)).Sum(h => Score(h, 1));
         Assert.Equal(score.ToString("F0"), ScoreShown());
         Assert.Equal("3x", Text(venue.transform, "ComboParent/Value"));
+        // The crowd's happiness bar: 10 of 21 at the start, four greens up and one miss down.
+        Assert.Equal(13f / 21f, GUIHelper.FindWidgetByName<UIFilledSprite>(match.guiObject.transform, "HappinessBar/Foreground").fillAmount, 5);
         // A hit and a punch the recogniser counts each burn 0.175 kcal at resistance 2.
         float calories = (4 + caloriePunches) * 0.175f;
         Assert.Equal(calories.ToString("F3"), Text(venue.transform, "CaloriesParent/Value"));

@@ -1087,7 +1087,7 @@ namespace Gameplay
             if (comboLabel != null)
                 comboLabel.text = trackCombo.ToString() + "x";
             if (happinessForeground != null)
-                happinessForeground.fillAmount = Mathf.Clamp01((float)trackHappiness / (float)maxTrackHappiness);
+                happinessForeground.fillAmount = Mathf.Clamp01((float)happinessController.HappinessCount / (float)happinessController.maxHappiness);
             if (caloriesLabel != null)
             {
                 UpdateCalorie();
