@@ -52,13 +52,12 @@ public class BeatSequenceController : MonoBehaviour {
 	
 	public bool AnalyseSequence(bool thisIsSequenceBeat, bool futureIsSequenceBeat, bool didHitBeat) {
 		bool isSuccessfull = false;
-		// A run of one beat starts here and is never evaluated; its entry stays in the list until
-		// the next ending beat or ResetList.
+		// A run of one beat both starts and ends here.
 		if (!lastBeatWasSequence && thisIsSequenceBeat) {
 			// starting sequence
 			inASequence = true;
 		}	
-		else if (thisIsSequenceBeat && !futureIsSequenceBeat) {
+		if (thisIsSequenceBeat && !futureIsSequenceBeat) {
 			// ending sequence
 			registerSequence.Add(didHitBeat);
 			

@@ -420,6 +420,19 @@ public class MatchTests : RingTest
         Assert.Equal((outcomes.Where(h => !float.IsNaN(h)).Sum(h => Score(h, 1)) + 5000).ToString("F0"), ScoreShown());
     }
 
+    [Fact]
+    public void ASingleSequenceBeatIsARunOfItsOwnAndARunEndingTheTrackPaysToo()
+    {
+        // A run of one, an ordinary beat missed, then a run on the last three beats.
+        ShortTrack(12, new[] { 2f, 3.2f, 4.4f, 5.6f, 6.8f, 8f }, 0, 3, 4, 5);
+        StartMatch(GameplayMode.Normal);
+
+        Play(() => outcomes.Count == 6, beat => beat == 1 ? null : Green(beat));
+        Play(() => false, Green, 1f);
+
+        Assert.Equal((outcomes.Where(h => !float.IsNaN(h)).Sum(h => Score(h, 1)) + 10000).ToString("F0"), ScoreShown());
+    }
+
     [Theory]
     [InlineData(1, 1)]
     [InlineData(3, 2)]

@@ -1443,7 +1443,8 @@ namespace Gameplay
 	        else
 	        {
 		        //double check the sequence in case its the last one
-		        beatSequenceController.AnalyseSequence(currentBeat.Beat.IsSequenceBeat, false, wasHit);
+		        if (beatSequenceController.AnalyseSequence(currentBeat.Beat.IsSequenceBeat, false, wasHit))
+			        AddScore(5000);
 	        }
         }
 
