@@ -22,6 +22,11 @@ public class GameplayEffectTests : EngineTest
         string[] thrown = Enumerable.Range(0, 1200).Select(i => { Engine.Step(0.05f); return Punches.Single(p => animator.GetBool(p)); }).Distinct().ToArray();
         Assert.Equal(Punches.OrderBy(p => p), thrown.OrderBy(p => p));
         Assert.False(animator.GetBool("DodgeLeft") || animator.GetBool("DodgeRight"));
+
+        // An action with no move, such as Unknown, is ignored.
+        string last = Punches.Single(p => animator.GetBool(p));
+        fighter.GetComponent<GameAnimationController>().PlayAnimationForAction(BeatPlacer.Data.BeatAction.Unknown);
+        Assert.Equal(last, Punches.Single(p => animator.GetBool(p)));
     }
 
     [Fact]

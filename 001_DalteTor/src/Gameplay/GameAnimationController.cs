@@ -256,7 +256,7 @@ namespace Gameplay
 		
 		public void PlayAnimationForAction(BeatAction action)
 		{
-			// Actions not listed, such as Rest, leave animName null.
+			// Actions not listed, such as Unknown, are ignored.
 			string animName=null;
 			
 			switch(action)
@@ -285,6 +285,8 @@ namespace Gameplay
 			case BeatAction.RightDodge:
 				animName = "DodgeRight";
 				break;
+			default:
+				return;
 			}
 			
 			// Need to wait for anim to finish before clearing the bool for the last anim
