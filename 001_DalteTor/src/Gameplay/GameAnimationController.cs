@@ -428,8 +428,8 @@ namespace Gameplay
 			lossState = Animator.StringToHash("postGameState" + punchType + ".Loss");
 			
 			// Golden glove
-			goldenGlove1State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove1");
-			goldenGlove2State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove2");
+			goldenGlove1State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove_1");
+			goldenGlove2State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove_2");
 		}
 		
 		public void SetWaitingPose(bool iswaiting)
