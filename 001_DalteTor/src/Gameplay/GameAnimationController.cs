@@ -459,14 +459,16 @@ namespace Gameplay
 		}
 		
 		/// <summary>
-		/// Sets the speed even if the game was paused in the meantime, overriding the pause's speed
-		/// of 0.
+		/// Leaves the speed of 0 of a pause made in the meantime; resuming sets it back to 1.
 		/// </summary>
 		IEnumerator SetAnimationSpeed(float val)
 		{
 			yield return new WaitForSeconds(0.3f);
 			
-			animator.speed = val;
+			if(animator.speed != 0)
+			{
+				animator.speed = val;
+			}
 		}
 	}
 }
