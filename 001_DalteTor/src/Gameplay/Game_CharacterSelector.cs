@@ -75,7 +75,7 @@ namespace Gameplay
 
             } else {
 
-                 tempPrefab = characterPrefabs.Find(obj => obj.name ==  characterReference["default"] );
+                 tempPrefab = characterPrefabs.Find(obj => obj.name ==  characterReference["themeDefault"] );
             }
 
             // Placed at this object's position but keeps the prefab's own rotation.
