@@ -208,8 +208,8 @@ using Gameplay;
 		public void MinusHappiness(int amount){
 			if (happinessCount > 0)
 			{
-				// This can drop several bands at once or go below zero, yet only the lowest band
-				// reached goes dark, so the lights above it stay on.
+				// This can drop several bands at once or go below zero, so every band above the
+				// new count goes dark.
 				happinessCount -= amount;
 				
 				if(happinessCount < 1)
@@ -219,21 +219,21 @@ using Gameplay;
 					audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
 					lightFourOn = false;
 				}
-				else if(happinessCount < 7)
+				if(happinessCount < 7)
 				{
 					speakerLightsLeft.renderer.material.SetFloat("_Light_3", lightIntensityMin);
 					speakerLightsRight.renderer.material.SetFloat("_Light_3", lightIntensityMin);
 					audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
 					lightThreeOn = false;
 				}
-				else if(happinessCount < 14)
+				if(happinessCount < 14)
 				{
 					speakerLightsLeft.renderer.material.SetFloat("_Light_2", lightIntensityMin);
 					speakerLightsRight.renderer.material.SetFloat("_Light_2", lightIntensityMin);
 					audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
 					lightTwoOn = false;
 				}
-				else if(happinessCount < maxHappiness)
+				if(happinessCount < maxHappiness)
 				{
 					speakerLightsLeft.renderer.material.SetFloat("_Light_1", lightIntensityMin);
 					speakerLightsRight.renderer.material.SetFloat("_Light_1", lightIntensityMin);
