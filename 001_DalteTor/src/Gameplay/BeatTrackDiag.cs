@@ -86,7 +86,7 @@ namespace Gameplay
 			// project folder.
 			filePath = "Assets\\Data\\Tracks\\" + trackReference["URB_KNI_01_LAZ"];
 			if( Application.platform == RuntimePlatform.IPhonePlayer )
-				filePath = Application.dataPath + "/../AssetsBundle/";
+				filePath = Application.dataPath + "/../AssetsBundle/" + trackReference["URB_KNI_01_LAZ"];
 
 			TrackData trackData = new TrackData();
 			
