@@ -209,7 +209,7 @@ using Gameplay;
 			if (happinessCount > 0)
 			{
 				// This can drop several bands at once or go below zero, so every band above the
-				// new count goes dark.
+				// new count goes dark; only the band reached boos.
 				happinessCount -= amount;
 				
 				if(happinessCount < 1)
@@ -223,21 +223,24 @@ using Gameplay;
 				{
 					speakerLightsLeft.renderer.material.SetFloat("_Light_3", lightIntensityMin);
 					speakerLightsRight.renderer.material.SetFloat("_Light_3", lightIntensityMin);
-					audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
+					if(happinessCount >= 1)
+						audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
 					lightThreeOn = false;
 				}
 				if(happinessCount < 14)
 				{
 					speakerLightsLeft.renderer.material.SetFloat("_Light_2", lightIntensityMin);
 					speakerLightsRight.renderer.material.SetFloat("_Light_2", lightIntensityMin);
-					audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
+					if(happinessCount >= 7)
+						audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
 					lightTwoOn = false;
 				}
 				if(happinessCount < maxHappiness)
 				{
 					speakerLightsLeft.renderer.material.SetFloat("_Light_1", lightIntensityMin);
 					speakerLightsRight.renderer.material.SetFloat("_Light_1", lightIntensityMin);
-					audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
+					if(happinessCount >= 14)
+						audio.PlayOneShot(boos[Random.Range(0, boos.Length)]);
 					lightOneOn = false;
 				}
 			}
