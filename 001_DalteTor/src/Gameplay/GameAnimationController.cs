@@ -256,7 +256,7 @@ namespace Gameplay
 		
 		public void PlayAnimationForAction(BeatAction action)
 		{
-			// Actions not listed, such as Rest, leave animName null.
+			// Actions not listed, such as Unknown, are ignored.
 			string animName=null;
 			
 			switch(action)
@@ -285,6 +285,8 @@ namespace Gameplay
 			case BeatAction.RightDodge:
 				animName = "DodgeRight";
 				break;
+			default:
+				return;
 			}
 			
 			// Need to wait for anim to finish before clearing the bool for the last anim
@@ -426,8 +428,8 @@ namespace Gameplay
 			lossState = Animator.StringToHash("postGameState" + punchType + ".Loss");
 			
 			// Golden glove
-			goldenGlove1State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove1");
-			goldenGlove2State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove2");
+			goldenGlove1State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove_1");
+			goldenGlove2State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove_2");
 		}
 		
 		public void SetWaitingPose(bool iswaiting)
@@ -457,14 +459,16 @@ namespace Gameplay
 		}
 		
 		/// <summary>
-		/// Sets the speed even if the game was paused in the meantime, overriding the pause's speed
-		/// of 0.
+		/// Leaves the speed of 0 of a pause made in the meantime; resuming sets it back to 1.
 		/// </summary>
 		IEnumerator SetAnimationSpeed(float val)
 		{
 			yield return new WaitForSeconds(0.3f);
 			
-			animator.speed = val;
+			if(animator.speed != 0)
+			{
+				animator.speed = val;
+			}
 		}
 	}
 }
