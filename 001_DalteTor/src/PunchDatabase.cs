@@ -111,14 +111,14 @@ public class PunchDatabase : Singleton<PunchDatabase>
     public void RemoveEntryAtIndex(BeatAction action, int index)
     {
         List<DatabasePunchInfo> punchInfo = GetPunchInfoForAction(action);
-        // An out-of-range index leaves the list unchanged, but the file is still rewritten.
+        // An out-of-range index, or a read refused because the action is being recorded, leaves
+        // the file as it is.
         if (punchInfo.Count > 0 && index >= 0 && index < punchInfo.Count)
         {
             punchInfo.RemoveAt(index);
-			
+            // Rewrites the whole action file from the list just read back.
+            SavePunchListToDatabase(punchInfo, action);
         }
-		// Rewrites the whole action file from the list just read back.
-		SavePunchListToDatabase(punchInfo, action);
     }
 
     public List<DatabasePunchInfo> GetPunchInfoForAction(BeatAction action)

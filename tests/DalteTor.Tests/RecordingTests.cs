@@ -46,6 +46,8 @@ public class RecordingTests : EngineTest, IDisposable
         headLost.Joints.Head.jointTrackingState = JointTrackingState.NotTracked;
         Record(BeatAction.RightJab, "first", RecognitionTests.RightJab.Take(5).Append(headLost));
         Record(BeatAction.RightJab, "second", RecognitionTests.RightJab.Skip(3).Take(2));
+        // A removal from the action still being recorded removes nothing and keeps the file.
+        PunchDatabase.Instance.RemoveEntryAtIndex(BeatAction.RightJab, 0);
         PunchDatabase.Instance.EndSavePunch();
 
         List<DatabasePunchInfo> punches = PunchDatabase.Instance.GetPunchInfoForAction(BeatAction.RightJab);
