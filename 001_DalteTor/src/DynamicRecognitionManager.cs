@@ -265,7 +265,7 @@ public class DynamicRecognitionManager : MonoBehaviour {
     /// <summary>
     /// A punch counts once: thisAction changes only when no gesture that hits now matches the last
     /// counted action. Holding the same punch over several frames burns calories on one frame only,
-    /// and a 0.25 second cooldown follows each count.
+    /// and a 0.25 second cooldown follows each count, after which the same punch counts again.
     /// </summary>
     void CheckForCalorieBurn()
     {
@@ -282,12 +282,12 @@ public class DynamicRecognitionManager : MonoBehaviour {
                     isInit = true;
                 }
 
-                // During the cooldown lastAction is cleared. If the same punch is thrown again
-                // after the cooldown, it counts as a new action.
+                // During the cooldown the counted action is cleared, so lastAction is empty after
+                // it. If the same punch is thrown again after the cooldown, it counts as a new action.
                 if (inactiveTimeCountCalorie > 0)
                 {
                     inactiveTimeCountCalorie -= GameSceneSingleton<GameplayManager>.Instance.DeltaTime;
-                    lastAction = string.Empty;
+                    thisAction = string.Empty;
                     isCalorieBurnedThisFrame = false;
                 }
                 else {

@@ -114,6 +114,11 @@ public class RecognitionTests : EngineTest
         Assert.Equal(new[] { "RIGHT_JAB" }, hits);
         Assert.Equal(1, calorieFrames);
         Assert.Equal(new Vector2(.55f, .30f), provider.RightHand.Position2D);
+        // The same punch again, after the quarter-second calorie cooldown, burns calories again.
+        Feed(Enumerable.Repeat(Pose(), 15));
+        Feed(RightJab);
+        Assert.Equal(new[] { "RIGHT_JAB", "RIGHT_JAB" }, hits);
+        Assert.Equal(2, calorieFrames);
 
         Skeleton pause = Pose(LE, .40f, .34f, LH, .40f, .10f, RE, .60f, .34f, RH, .60f, .10f);
         Feed(Enumerable.Repeat(pause, 55));
