@@ -1745,6 +1745,10 @@ namespace Gameplay
             if (Singleton<GameManager>.Instance.CurrentGameplayMode == GameplayMode.Quickplay)
                 return;
 
+            // Calories still counting up on the label, as after a quit from pause, count as burnt.
+            trackCalories += global_calorieToAdd;
+            global_calorieToAdd = 0;
+
             //Don't update if the session is null
             ProfileSession tempSession = Singleton<GameManager>.Instance.CurrentProfileSession;
             if (tempSession != null)
