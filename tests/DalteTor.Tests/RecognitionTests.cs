@@ -16,7 +16,7 @@ public class RecognitionTests : EngineTest
     // W,H (0..1, y down) of Head, ShoulderCenter, ShoulderLeft, ShoulderRight, HipCenter,
     // ElbowLeft, ElbowRight, HandLeft, HandRight: the guard pose, fists up.
     private static readonly float[] Guard = { .50f, .20f, .50f, .32f, .42f, .33f, .58f, .33f, .50f, .65f, .40f, .48f, .60f, .48f, .45f, .30f, .55f, .30f };
-    internal const int LE = 5, RE = 6, LH = 7, RH = 8;
+    internal const int HD = 0, SC = 1, LS = 2, RS = 3, HC = 4, LE = 5, RE = 6, LH = 7, RH = 8;
 
     private DynamicRecognitionManager drm;
     private readonly List<string> hits = new List<string>();
@@ -158,6 +158,24 @@ public class RecognitionTests : EngineTest
         Assert.True(SecondsToNextHit(RightJab) > 0.2f);
         Assert.Equal("RIGHT_JAB", hits[1]);
         Assert.True(SecondsToNextHit(RightJab) < 0.2f);
+    }
+
+    [Fact]
+    public void ADodgeScoresOnlyWhenTheHeadRisesPastTheShoulderOnItsSide()
+    {
+        Rig<CameraTrackingJointsProvider>(BeatAction.RightDodge);
+        Feed(Enumerable.Repeat(Pose(), 40));
+        Assert.Empty(hits);
+        Feed(Enumerable.Repeat(Pose(HD, .60f, .18f, LH, .54f, .28f, RH, .64f, .28f), 10));
+        Assert.Equal(new[] { "RIGHT_DODGE" }, hits);
+
+        drm.SetSingleGestureWeWant(BeatAction.LeftDodge);
+        Feed(Enumerable.Repeat(Pose(), 10));
+        // Past the left shoulder with the head dropping is no dodge; rising, it is.
+        Feed(Enumerable.Repeat(Pose(HD, .40f, .22f, LH, .36f, .32f, RH, .46f, .32f), 10));
+        Assert.Single(hits);
+        Feed(Enumerable.Repeat(Pose(HD, .40f, .18f, LH, .36f, .28f, RH, .46f, .28f), 10));
+        Assert.Equal(new[] { "RIGHT_DODGE", "LEFT_DODGE" }, hits);
     }
 
     private class Scripted : IRecognitionFragment

@@ -58,11 +58,11 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
                 return FragmentRecognitionState.Failed;
             }
 
-            //finally.....let's see if the head has moved up and to the left
-            if (jointProvider.Head.Position2D.y > (headSavedStartPosition.y / 2))
+            //finally.....let's see if the head has moved up (smaller y) and to the left
+            if (jointProvider.Head.Position2D.y < headSavedStartPosition.y)
             {
                 //and head is to the left of the left shoulder
-                if (jointProvider.Head.Position2D.x < (shoulderLeftSavedStartPosition.x / 2 ))
+                if (jointProvider.Head.Position2D.x < shoulderLeftSavedStartPosition.x)
                 {
                     // Dodge detected!
                     DynamicRecognitionManager.DEBUG_TEXT_FAIL = "DODGE TO THE LEFT!";
