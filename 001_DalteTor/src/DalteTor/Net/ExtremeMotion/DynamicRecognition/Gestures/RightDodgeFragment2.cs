@@ -57,10 +57,9 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
                 return FragmentRecognitionState.Failed;
             }
 
-            // Example: with a saved head y of 200 and a saved shoulder x of 300, this passes once
-            // head y > 100 and head x > 150.
-            if (jointProvider.Head.Position2D.y > headSavedStartPosition.y / 2
-                && jointProvider.Head.Position2D.x > shoulderRightSavedStartPosition.x / 2) // Head y must be bigger then half of the saved head y && head x must be bigger then half of the saved right shoulder x
+            // The head has moved up (smaller y) and to the right of the saved right shoulder.
+            if (jointProvider.Head.Position2D.y < headSavedStartPosition.y
+                && jointProvider.Head.Position2D.x > shoulderRightSavedStartPosition.x)
             {
                 DynamicRecognitionManager.DEBUG_TEXT_FAIL = "DODGE TO THE RIGHT!";
                 DynamicRecognitionManager.RETURN_TEXT = "T";
