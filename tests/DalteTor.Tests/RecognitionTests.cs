@@ -178,6 +178,18 @@ public class RecognitionTests : EngineTest
         Assert.Equal(new[] { "RIGHT_DODGE", "LEFT_DODGE" }, hits);
     }
 
+    [Fact]
+    public void ADodgeThatRanOutOfTimeIsTriedAgainFromWhereThePlayerNowStands()
+    {
+        Rig<CameraTrackingJointsProvider>(BeatAction.LeftDodge);
+        Feed(Enumerable.Repeat(Pose(), 10));
+        // A step to the right while the dodge waits out its 60 frames, then a dodge from there.
+        Feed(Enumerable.Repeat(Pose(HD, .60f, .20f, SC, .60f, .32f, LS, .52f, .33f, RS, .68f, .33f, HC, .60f, .65f, LE, .50f, .48f, RE, .70f, .48f, LH, .55f, .30f, RH, .65f, .30f), 70));
+        Assert.Empty(hits);
+        Feed(Enumerable.Repeat(Pose(HD, .50f, .18f, SC, .60f, .32f, LS, .52f, .33f, RS, .68f, .33f, HC, .60f, .65f, LE, .50f, .48f, RE, .70f, .48f, LH, .46f, .28f, RH, .56f, .28f), 10));
+        Assert.Equal(new[] { "LEFT_DODGE" }, hits);
+    }
+
     private class Scripted : IRecognitionFragment
     {
         private readonly Queue<FragmentRecognitionState> states;

@@ -45,6 +45,7 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition {
 				
 			} else if ( _haltedFrameCount >= 60 ) {
                 DynamicRecognitionManager.DEBUG_TEXT = _currentFragment + " Too much time....failed";
+				this[_currentFragment].Reset();
 				Reset();
 			} else {
 				DynamicRecognitionManager.DEBUG_TEXT = String.Empty + _currentFragment + " ";
@@ -58,8 +59,8 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition {
 			return isHit;
 		}
 		/// <summary>
-		/// Reset only rewinds this sequence's counters; the fragments keep their own counters and
-		/// saved positions.
+		/// Reset only rewinds this sequence's counters. A fragment drops its own counters and saved
+		/// positions when it fails or completes, or in its own Reset when the sequence times out.
 		/// </summary>
 		internal void Reset () {
 			_currentFragment = 0 ;

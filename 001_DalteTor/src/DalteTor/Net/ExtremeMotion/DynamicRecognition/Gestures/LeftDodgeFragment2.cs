@@ -17,7 +17,7 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
 		public FragmentRecognitionState Evaluate(SkeletonJointProvider jointProvider) {
 			
             // Start positions are taken on the first frame this fragment is evaluated, and again
-            // after every fail or completion.
+            // after every fail, completion or time-out.
             if (!isHeadPositionSaved)
             {
                 isHeadPositionSaved = true;
@@ -87,5 +87,10 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
             return FragmentRecognitionState.Halted;
 
 		}
+        public void Reset()
+        {
+            repeatedActionChecker.Init();
+            isHeadPositionSaved = false;
+        }
 	}
 }

@@ -4,7 +4,7 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
 {
     /// <summary>
     /// Second stage of the right dodge. The head and right shoulder are captured on the first call
-    /// of each attempt and stay fixed until the attempt fails or completes.
+    /// of each attempt and stay fixed until the attempt fails, completes or times out.
     /// </summary>
     public class RightDodgeFragment2 : IRecognitionFragment
     {
@@ -16,8 +16,8 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
 
         public FragmentRecognitionState Evaluate(SkeletonJointProvider jointProvider)
         {
-            // The flag is cleared on every Failed and Completed return, so the next attempt
-            // captures fresh start positions.
+            // The flag is cleared on every Failed and Completed return and by Reset, so the next
+            // attempt captures fresh start positions.
             if (!isHeadPositionSaved)
             {
                 isHeadPositionSaved = true;
@@ -75,6 +75,12 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
             // still counts.
             DynamicRecognitionManager.DEBUG_TEXT_FAIL = "FRAGMENT 2 JUST WAITING";
             return FragmentRecognitionState.Halted;
+        }
+
+        public void Reset()
+        {
+            repeatedActionChecker.Init();
+            isHeadPositionSaved = false;
         }
     }
 }
