@@ -51,6 +51,11 @@ public class CameraToScreenManager : SkeletonJointProvider
         }
     }
 
+    void OnDestroy()
+    {
+        SingletonBase<Generator>.Instance.DataFrameReady -= MyDataFrameReady;
+    }
+
     void MyDataFrameReady(object sender, DataFrameReadyEventArgs e)
     {
         using (DataFrame frame = e.OpenFrame() as DataFrame)

@@ -44,6 +44,11 @@ public class CameraTrackingJointsProvider : SkeletonJointProvider
         }
     }
 
+    void OnDestroy()
+    {
+        Generator.Instance.DataFrameReady -= MyDataFrameReady;
+    }
+
     long lastFrameID = -1;
     long currFrameID = -1;
 

@@ -149,6 +149,27 @@ public class RecognitionTests : EngineTest
     }
 
     [Fact]
+    public void ADestroyedJointProviderTakesNoMoreCameraFrames()
+    {
+        new GameObject("TrackingManager").AddComponent<TrackingManager>();
+        SkeletonJointProvider[] providers =
+        {
+            new GameObject("Joints", typeof(CameraTrackingJointsProvider)).GetComponent<SkeletonJointProvider>(),
+            new GameObject("HandTracking", typeof(CameraToScreenManager)).GetComponent<SkeletonJointProvider>(),
+        };
+        RunFrames(1);
+        Generator.Instance.Feed(Pose());
+        foreach (SkeletonJointProvider provider in providers)
+        {
+            Object.Destroy(provider.gameObject);
+        }
+        RunFrames(1);
+
+        Generator.Instance.Feed(RightJab[5]);
+        Assert.All(providers, provider => Assert.Equal(new Vector2(.55f, .30f), provider.RightHand.Position2D));
+    }
+
+    [Fact]
     public void AJabBeatAlsoScoresTheSameSideHookAndThatHookStopsRecognitionForAFifthOfASecond()
     {
         Rig<CameraTrackingJointsProvider>(BeatAction.RightJab);
