@@ -60,6 +60,9 @@ public class CameraToScreenManager : SkeletonJointProvider
     {
         using (DataFrame frame = e.OpenFrame() as DataFrame)
         {
+            if (frame == null)
+                return;
+
             // Only the first skeleton is used.
             Skeleton skeleton0 = frame.Skeletons[0];
             if (skeleton0.TrackingState == TrackingState.Follow)
