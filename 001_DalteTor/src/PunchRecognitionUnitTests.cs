@@ -102,6 +102,18 @@ public class PunchRecognitionUnitTests : SkeletonJointProvider
         }
     }
 
+    /// <summary>
+    /// A run that never finished, such as a specific case or play stopped early, still writes out
+    /// its log.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (!testFinished && streamWriter != null)
+        {
+            streamWriter.Close();
+        }
+    }
+
     private void Setup()
     {
         string folder = "UnitTestResults";
