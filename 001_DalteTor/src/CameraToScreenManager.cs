@@ -51,10 +51,18 @@ public class CameraToScreenManager : SkeletonJointProvider
         }
     }
 
+    void OnDestroy()
+    {
+        SingletonBase<Generator>.Instance.DataFrameReady -= MyDataFrameReady;
+    }
+
     void MyDataFrameReady(object sender, DataFrameReadyEventArgs e)
     {
         using (DataFrame frame = e.OpenFrame() as DataFrame)
         {
+            if (frame == null)
+                return;
+
             // Only the first skeleton is used.
             Skeleton skeleton0 = frame.Skeletons[0];
             if (skeleton0.TrackingState == TrackingState.Follow)

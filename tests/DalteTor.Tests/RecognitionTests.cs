@@ -16,7 +16,7 @@ public class RecognitionTests : EngineTest
     // W,H (0..1, y down) of Head, ShoulderCenter, ShoulderLeft, ShoulderRight, HipCenter,
     // ElbowLeft, ElbowRight, HandLeft, HandRight: the guard pose, fists up.
     private static readonly float[] Guard = { .50f, .20f, .50f, .32f, .42f, .33f, .58f, .33f, .50f, .65f, .40f, .48f, .60f, .48f, .45f, .30f, .55f, .30f };
-    internal const int LE = 5, RE = 6, LH = 7, RH = 8;
+    internal const int HD = 0, SC = 1, LS = 2, RS = 3, HC = 4, LE = 5, RE = 6, LH = 7, RH = 8;
 
     private DynamicRecognitionManager drm;
     private readonly List<string> hits = new List<string>();
@@ -114,6 +114,11 @@ public class RecognitionTests : EngineTest
         Assert.Equal(new[] { "RIGHT_JAB" }, hits);
         Assert.Equal(1, calorieFrames);
         Assert.Equal(new Vector2(.55f, .30f), provider.RightHand.Position2D);
+        // The same punch again, after the quarter-second calorie cooldown, burns calories again.
+        Feed(Enumerable.Repeat(Pose(), 15));
+        Feed(RightJab);
+        Assert.Equal(new[] { "RIGHT_JAB", "RIGHT_JAB" }, hits);
+        Assert.Equal(2, calorieFrames);
 
         Skeleton pause = Pose(LE, .40f, .34f, LH, .40f, .10f, RE, .60f, .34f, RH, .60f, .10f);
         Feed(Enumerable.Repeat(pause, 55));
@@ -144,6 +149,27 @@ public class RecognitionTests : EngineTest
     }
 
     [Fact]
+    public void ADestroyedJointProviderTakesNoMoreCameraFrames()
+    {
+        new GameObject("TrackingManager").AddComponent<TrackingManager>();
+        SkeletonJointProvider[] providers =
+        {
+            new GameObject("Joints", typeof(CameraTrackingJointsProvider)).GetComponent<SkeletonJointProvider>(),
+            new GameObject("HandTracking", typeof(CameraToScreenManager)).GetComponent<SkeletonJointProvider>(),
+        };
+        RunFrames(1);
+        Generator.Instance.Feed(Pose());
+        foreach (SkeletonJointProvider provider in providers)
+        {
+            Object.Destroy(provider.gameObject);
+        }
+        RunFrames(1);
+
+        Generator.Instance.Feed(RightJab[5]);
+        Assert.All(providers, provider => Assert.Equal(new Vector2(.55f, .30f), provider.RightHand.Position2D));
+    }
+
+    [Fact]
     public void AJabBeatAlsoScoresTheSameSideHookAndThatHookStopsRecognitionForAFifthOfASecond()
     {
         Rig<CameraTrackingJointsProvider>(BeatAction.RightJab);
@@ -153,6 +179,36 @@ public class RecognitionTests : EngineTest
         Assert.True(SecondsToNextHit(RightJab) > 0.2f);
         Assert.Equal("RIGHT_JAB", hits[1]);
         Assert.True(SecondsToNextHit(RightJab) < 0.2f);
+    }
+
+    [Fact]
+    public void ADodgeScoresOnlyWhenTheHeadRisesPastTheShoulderOnItsSide()
+    {
+        Rig<CameraTrackingJointsProvider>(BeatAction.RightDodge);
+        Feed(Enumerable.Repeat(Pose(), 40));
+        Assert.Empty(hits);
+        Feed(Enumerable.Repeat(Pose(HD, .60f, .18f, LH, .54f, .28f, RH, .64f, .28f), 10));
+        Assert.Equal(new[] { "RIGHT_DODGE" }, hits);
+
+        drm.SetSingleGestureWeWant(BeatAction.LeftDodge);
+        Feed(Enumerable.Repeat(Pose(), 10));
+        // Past the left shoulder with the head dropping is no dodge; rising, it is.
+        Feed(Enumerable.Repeat(Pose(HD, .40f, .22f, LH, .36f, .32f, RH, .46f, .32f), 10));
+        Assert.Single(hits);
+        Feed(Enumerable.Repeat(Pose(HD, .40f, .18f, LH, .36f, .28f, RH, .46f, .28f), 10));
+        Assert.Equal(new[] { "RIGHT_DODGE", "LEFT_DODGE" }, hits);
+    }
+
+    [Fact]
+    public void ADodgeThatRanOutOfTimeIsTriedAgainFromWhereThePlayerNowStands()
+    {
+        Rig<CameraTrackingJointsProvider>(BeatAction.LeftDodge);
+        Feed(Enumerable.Repeat(Pose(), 10));
+        // A step to the right while the dodge waits out its 60 frames, then a dodge from there.
+        Feed(Enumerable.Repeat(Pose(HD, .60f, .20f, SC, .60f, .32f, LS, .52f, .33f, RS, .68f, .33f, HC, .60f, .65f, LE, .50f, .48f, RE, .70f, .48f, LH, .55f, .30f, RH, .65f, .30f), 70));
+        Assert.Empty(hits);
+        Feed(Enumerable.Repeat(Pose(HD, .50f, .18f, SC, .60f, .32f, LS, .52f, .33f, RS, .68f, .33f, HC, .60f, .65f, LE, .50f, .48f, RE, .70f, .48f, LH, .46f, .28f, RH, .56f, .28f), 10));
+        Assert.Equal(new[] { "LEFT_DODGE" }, hits);
     }
 
     private class Scripted : IRecognitionFragment

@@ -17,7 +17,7 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
 		public FragmentRecognitionState Evaluate(SkeletonJointProvider jointProvider) {
 			
             // Start positions are taken on the first frame this fragment is evaluated, and again
-            // after every fail or completion.
+            // after every fail, completion or time-out.
             if (!isHeadPositionSaved)
             {
                 isHeadPositionSaved = true;
@@ -58,11 +58,11 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
                 return FragmentRecognitionState.Failed;
             }
 
-            //finally.....let's see if the head has moved up and to the left
-            if (jointProvider.Head.Position2D.y > (headSavedStartPosition.y / 2))
+            //finally.....let's see if the head has moved up (smaller y) and to the left
+            if (jointProvider.Head.Position2D.y < headSavedStartPosition.y)
             {
                 //and head is to the left of the left shoulder
-                if (jointProvider.Head.Position2D.x < (shoulderLeftSavedStartPosition.x / 2 ))
+                if (jointProvider.Head.Position2D.x < shoulderLeftSavedStartPosition.x)
                 {
                     // Dodge detected!
                     DynamicRecognitionManager.DEBUG_TEXT_FAIL = "DODGE TO THE LEFT!";
@@ -87,5 +87,10 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
             return FragmentRecognitionState.Halted;
 
 		}
+        public void Reset()
+        {
+            repeatedActionChecker.Init();
+            isHeadPositionSaved = false;
+        }
 	}
 }

@@ -4,7 +4,7 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
 {
     /// <summary>
     /// Second stage of the right dodge. The head and right shoulder are captured on the first call
-    /// of each attempt and stay fixed until the attempt fails or completes.
+    /// of each attempt and stay fixed until the attempt fails, completes or times out.
     /// </summary>
     public class RightDodgeFragment2 : IRecognitionFragment
     {
@@ -16,8 +16,8 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
 
         public FragmentRecognitionState Evaluate(SkeletonJointProvider jointProvider)
         {
-            // The flag is cleared on every Failed and Completed return, so the next attempt
-            // captures fresh start positions.
+            // The flag is cleared on every Failed and Completed return and by Reset, so the next
+            // attempt captures fresh start positions.
             if (!isHeadPositionSaved)
             {
                 isHeadPositionSaved = true;
@@ -57,10 +57,9 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
                 return FragmentRecognitionState.Failed;
             }
 
-            // Example: with a saved head y of 200 and a saved shoulder x of 300, this passes once
-            // head y > 100 and head x > 150.
-            if (jointProvider.Head.Position2D.y > headSavedStartPosition.y / 2
-                && jointProvider.Head.Position2D.x > shoulderRightSavedStartPosition.x / 2) // Head y must be bigger then half of the saved head y && head x must be bigger then half of the saved right shoulder x
+            // The head has moved up (smaller y) and to the right of the saved right shoulder.
+            if (jointProvider.Head.Position2D.y < headSavedStartPosition.y
+                && jointProvider.Head.Position2D.x > shoulderRightSavedStartPosition.x)
             {
                 DynamicRecognitionManager.DEBUG_TEXT_FAIL = "DODGE TO THE RIGHT!";
                 DynamicRecognitionManager.RETURN_TEXT = "T";
@@ -76,6 +75,12 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
             // still counts.
             DynamicRecognitionManager.DEBUG_TEXT_FAIL = "FRAGMENT 2 JUST WAITING";
             return FragmentRecognitionState.Halted;
+        }
+
+        public void Reset()
+        {
+            repeatedActionChecker.Init();
+            isHeadPositionSaved = false;
         }
     }
 }
