@@ -36,8 +36,8 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
 								// calls.
 								return FragmentRecognitionState.Ended;
 						} else {
-								// Every frame that is not a multiple of 75 yields None, including
-								// the skeleton data passed in, which is never read.
+								// Every call that is not a multiple of 75 yields None; the
+								// skeleton data passed in is never read.
 								return FragmentRecognitionState.None;
 						}
 				}
