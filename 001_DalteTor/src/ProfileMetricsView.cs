@@ -130,7 +130,7 @@ public class ProfileMetricsView : MonoBehaviour
             return int.Parse(ageBox.selection);
         }
 
-        return 30;
+        return Profile.DEFAULT_AGE;
     }
 
     public int GetHeight()
@@ -144,7 +144,7 @@ public class ProfileMetricsView : MonoBehaviour
             return Mathf.RoundToInt(h * 100); // m to cm
         }
 
-        return 160;
+        return Profile.DEFAULT_HEIGHT;
     }
 
     public int GetWeight()
@@ -157,7 +157,7 @@ public class ProfileMetricsView : MonoBehaviour
             return int.Parse(numVal);
         }
 
-        return 65;
+        return Profile.DEFAULT_WEIGHT;
     }
 
     public bool IsMale()
