@@ -152,7 +152,7 @@ public class ShopScene : MenuScreenBase
 	
     private void SetTabSelection(GameObject tabObject, bool selected)
     {
-        UITab tabComponent = tabObject.GetComponent<UITab>() as UITab;
+        UITab tabComponent = tabObject.GetComponent<UITab>();
         if (tabComponent != null)
             tabComponent.SetSelected(selected);
     }

@@ -640,7 +640,7 @@ public class VenueShopScene : ShopScene
 	private void SetAvatarSpriteUnlocked(string venueID)
 	{
 		// The venue ID must be one of the keys added in Awake, or the dictionary lookup throws.
-		UISprite tempSprite = GUIHelper.FindWidgetByName<UISprite>((Transform)idToSelectableBox[venueID].transform, "Sprite_BG");
+		UISprite tempSprite = GUIHelper.FindWidgetByName<UISprite>(idToSelectableBox[venueID].transform, "Sprite_BG");
 
 		if (venueID == "venueDefault")
 			tempSprite.spriteName = "UI_EnvironmentIcon_TheArena";
