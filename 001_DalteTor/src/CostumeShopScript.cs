@@ -294,9 +294,9 @@ public class CostumeShopScript : MonoBehaviour {
 	/// Overload keyed by a costume ID whose last digit picks the button; a digit outside 1 to 4
 	/// leaves button null and the first lookup throws.
 	/// </summary>
-	public void SetImageUnlocked(string g) {
+	public void SetImageUnlocked(string costumeID) {
 		
-		int index = int.Parse(g.Substring(g.Length - 1, 1));
+		int index = int.Parse(costumeID.Substring(costumeID.Length - 1, 1));
 		GameObject button = null;
 		
 		if(index == 1) {
