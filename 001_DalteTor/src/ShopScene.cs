@@ -254,8 +254,8 @@ public class ShopScene : MenuScreenBase
 		if (enabled)
 		{
 			// Turns off each panel's child camera while the popup is shown, and
-			// DisplayPopupWindow(false) turns it back on. GetComponentInChildren here also looks
-			// at inactive panels' children.
+			// DisplayPopupWindow(false) turns it back on. GetComponentInChildren here skips an
+			// inactive panel's children.
 			Camera cam = (Camera) characterScreenObject.GetComponentInChildren (typeof(Camera)); 
 			if (cam != null)
 				cam.enabled = false;
