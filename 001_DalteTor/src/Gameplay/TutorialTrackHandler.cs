@@ -695,7 +695,7 @@ namespace Gameplay
                 // since scrolling began. offsetCounter pushes it later (pause time is added there
                 // on resume) and exitTime is subtracted. Example: TimeStamp 7, 3.5 s since
                 // scrolling, offsetCounter 1.5, exitTime 0 gives 5.0.
-                float fallSpeed = (gameBeatList[i].TimeStamp - (Time.timeSinceLevelLoad - timeBeatsStartedScrolling)) + offsetCounter - exitTime;
+                float remainingTime = (gameBeatList[i].TimeStamp - (Time.timeSinceLevelLoad - timeBeatsStartedScrolling)) + offsetCounter - exitTime;
                 // A beat being thrown to the ground is not repositioned here, so its thrown motion
                 // is not overwritten. Its zone colour is still taken from its last CurPosition.
                 if (!gameBeatList[i].BeingThrownToGround)
@@ -703,7 +703,7 @@ namespace Gameplay
                     // The height is the time left scaled by SIZE_AND_SPEED_MOD and measured from
                     // the zone midpoint, so a beat sits on midPointY when its time left is zero.
                     // Example: 5.0 s left puts it 4.5 units above the midpoint.
-                    beatLocalPosition.y = fallSpeed * SIZE_AND_SPEED_MOD + ZoneHandler.midPointY;
+                    beatLocalPosition.y = remainingTime * SIZE_AND_SPEED_MOD + ZoneHandler.midPointY;
                     gameBeatList[i].CurPosition = beatObjList[i].transform.position = beatLocalPosition;
                 }
 
@@ -786,7 +786,7 @@ namespace Gameplay
                     // animation length, so the swing lands as the beat reaches the midpoint. A
                     // move not in the switch gets a window of 0 and only starts once the beat is
                     // past the midpoint.
-                    if(fallSpeed < window)
+                    if(remainingTime < window)
                     {
                         PlayBeatAnimation(gameBeatList[i]);
                     } 
