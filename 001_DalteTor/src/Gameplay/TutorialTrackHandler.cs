@@ -1119,16 +1119,16 @@ namespace Gameplay
             gui3D.SetStartMessageHeader(tutorialProgress[progress].Length);
 
             BeatPlacer.Data.BeatAction current = BeatPlacer.Data.BeatAction.Unknown;
-            BeatPlacer.Data.BeatAction next = BeatPlacer.Data.BeatAction.Unknown;
+            BeatPlacer.Data.BeatAction previous = BeatPlacer.Data.BeatAction.Unknown;
 
             // A stage counts as a combination when any move differs from the one before it. The
             // first such stage gets the "Let's mix it up!" header once.
             for (int i = 0; i < tutorialProgress[progress].Length; i++)
             {
-                next = current;
+                previous = current;
                 current = tutorialProgress[progress][i];
 
-                if (current != next && i != 0)
+                if (current != previous && i != 0)
                 {
                     //first combo
                     if (isFirstCombination)
