@@ -102,7 +102,7 @@ namespace Gameplay
         int medalsEarned = 0;
 
         float exitTime = 0.0f;
-        float offsetCounter = 1.5f;
+        float offsetCounter = OFFSET_COUNTER_VALUE;
         List<GameBeat> gameBeatList = new List<GameBeat>();
         List<GameObject> beatObjList = new List<GameObject>();
 
