@@ -982,7 +982,7 @@ namespace Gameplay
         /// <summary>
         /// Pending score is moved into trackScore a little each frame so the display counts up. The
         /// step is 109, 39 or 9 depending on how much is left, then the remainder. Example: 350
-        /// pending takes three steps of 109, then 9, 9, 9, then 0.
+        /// pending takes three steps of 109, then 9, 9, then 5.
         /// </summary>
         public void UpdateScore()
         {
@@ -1122,7 +1122,7 @@ namespace Gameplay
             BeatPlacer.Data.BeatAction previous = BeatPlacer.Data.BeatAction.Unknown;
 
             // A stage counts as a combination when any move differs from the one before it. The
-            // first such stage gets the "Let's mix it up!" header once.
+            // first such stage gets the "Let's mix it up!" message once.
             for (int i = 0; i < tutorialProgress[progress].Length; i++)
             {
                 previous = current;
