@@ -61,9 +61,9 @@ public class Tutorial2DGuiHandler : MonoBehaviour
     {
         // Centres the chunks on zero. With 4 sections, count is 1.5, so the chunks sit at -1.5,
         // -0.5, 0.5 and 1.5 times barSize.
-        float count = (float)(sections / 2.0f - 0.5f);
+        float count = sections / 2.0f - 0.5f;
         //Work out how long each bar should be, dependant on the length of the beat actions list
-        barSize = LENGTH_OF_BAR / (float)sections;
+        barSize = LENGTH_OF_BAR / sections;
 
         for (int i = 0; i < sections; i++)
         {
