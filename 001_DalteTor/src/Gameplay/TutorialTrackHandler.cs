@@ -102,7 +102,7 @@ namespace Gameplay
         int medalsEarned = 0;
 
         float exitTime = 0.0f;
-        float offsetCounter = 1.5f;
+        float offsetCounter = OFFSET_COUNTER_VALUE;
         List<GameBeat> gameBeatList = new List<GameBeat>();
         List<GameObject> beatObjList = new List<GameObject>();
 
@@ -695,7 +695,7 @@ namespace Gameplay
                 // since scrolling began. offsetCounter pushes it later (pause time is added there
                 // on resume) and exitTime is subtracted. Example: TimeStamp 7, 3.5 s since
                 // scrolling, offsetCounter 1.5, exitTime 0 gives 5.0.
-                float fallSpeed = (gameBeatList[i].TimeStamp - (Time.timeSinceLevelLoad - timeBeatsStartedScrolling)) + offsetCounter - exitTime;
+                float remainingTime = (gameBeatList[i].TimeStamp - (Time.timeSinceLevelLoad - timeBeatsStartedScrolling)) + offsetCounter - exitTime;
                 // A beat being thrown to the ground is not repositioned here, so its thrown motion
                 // is not overwritten. Its zone colour is still taken from its last CurPosition.
                 if (!gameBeatList[i].BeingThrownToGround)
@@ -703,7 +703,7 @@ namespace Gameplay
                     // The height is the time left scaled by SIZE_AND_SPEED_MOD and measured from
                     // the zone midpoint, so a beat sits on midPointY when its time left is zero.
                     // Example: 5.0 s left puts it 4.5 units above the midpoint.
-                    beatLocalPosition.y = fallSpeed * SIZE_AND_SPEED_MOD + ZoneHandler.midPointY;
+                    beatLocalPosition.y = remainingTime * SIZE_AND_SPEED_MOD + ZoneHandler.midPointY;
                     gameBeatList[i].CurPosition = beatObjList[i].transform.position = beatLocalPosition;
                 }
 
@@ -786,7 +786,7 @@ namespace Gameplay
                     // animation length, so the swing lands as the beat reaches the midpoint. A
                     // move not in the switch gets a window of 0 and only starts once the beat is
                     // past the midpoint.
-                    if(fallSpeed < window)
+                    if(remainingTime < window)
                     {
                         PlayBeatAnimation(gameBeatList[i]);
                     } 
@@ -982,7 +982,7 @@ namespace Gameplay
         /// <summary>
         /// Pending score is moved into trackScore a little each frame so the display counts up. The
         /// step is 109, 39 or 9 depending on how much is left, then the remainder. Example: 350
-        /// pending takes three steps of 109, then 9, 9, 9, then 0.
+        /// pending takes three steps of 109, then 9, 9, then 5.
         /// </summary>
         public void UpdateScore()
         {
@@ -1119,16 +1119,16 @@ namespace Gameplay
             gui3D.SetStartMessageHeader(tutorialProgress[progress].Length);
 
             BeatPlacer.Data.BeatAction current = BeatPlacer.Data.BeatAction.Unknown;
-            BeatPlacer.Data.BeatAction next = BeatPlacer.Data.BeatAction.Unknown;
+            BeatPlacer.Data.BeatAction previous = BeatPlacer.Data.BeatAction.Unknown;
 
             // A stage counts as a combination when any move differs from the one before it. The
-            // first such stage gets the "Let's mix it up!" header once.
+            // first such stage gets the "Let's mix it up!" message once.
             for (int i = 0; i < tutorialProgress[progress].Length; i++)
             {
-                next = current;
+                previous = current;
                 current = tutorialProgress[progress][i];
 
-                if (current != next && i != 0)
+                if (current != previous && i != 0)
                 {
                     //first combo
                     if (isFirstCombination)
