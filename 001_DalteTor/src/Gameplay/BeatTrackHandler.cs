@@ -1498,9 +1498,9 @@ namespace Gameplay
 
             lastUpdateTrackCalories = trackCalories;
 
-            achievementManager.SetProgressToAchievement("ACH38", (float)trackCalories);
-            achievementManager.SetProgressToAchievement("ACH39", (float)trackCalories);
-            achievementManager.SetProgressToAchievement("ACH40", (float)trackCalories);
+            achievementManager.SetProgressToAchievement("ACH38", trackCalories);
+            achievementManager.SetProgressToAchievement("ACH39", trackCalories);
+            achievementManager.SetProgressToAchievement("ACH40", trackCalories);
         }
 
         void UpdateAchievementsAtEnd(float hitPercentage)
@@ -1574,12 +1574,12 @@ namespace Gameplay
                 }
             }
             // 604800 is the number of seconds in 7 days, and 2592000 is the number in 30 days.
-            if (lastWeekLengthCounter > ((double)604800))
+            if (lastWeekLengthCounter > 604800)
             {
                 achievementManager.SetProgressToAchievement("ACH14", 1.0f);
             }
 
-            if (lastMonthLengthCounter > ((double)2592000))
+            if (lastMonthLengthCounter > 2592000)
             {
                 achievementManager.SetProgressToAchievement("ACH15", 1.0f);
             }

@@ -166,10 +166,10 @@ namespace Gameplay
 			float finalAmountOutOfOneHundred = ((float)successiveHitInsideOfGG / (float)totalBeatsOfThatRoundOfGG) * 100;
 			
 			if(finalAmountOutOfOneHundred > 50f)
-				achievementManager.SetProgressToAchievement("ACH07", (float)finalAmountOutOfOneHundred);
+				achievementManager.SetProgressToAchievement("ACH07", finalAmountOutOfOneHundred);
 			
 			if(finalAmountOutOfOneHundred >= 100)
-				achievementManager.SetProgressToAchievement("ACH06", (float)finalAmountOutOfOneHundred);
+				achievementManager.SetProgressToAchievement("ACH06", finalAmountOutOfOneHundred);
 			
 			successiveHitInsideOfGG = 0;
 			successiveHitOutsideOfGG = 0;
