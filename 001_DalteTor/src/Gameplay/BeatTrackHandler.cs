@@ -997,8 +997,7 @@ namespace Gameplay
                 }
                 else
                 {
-                    float tempTIME_WE_PUSH_BACK_AFTER_PAUSE = TIME_WE_PUSH_BACK_AFTER_PAUSE - musicSource.time;
-                    offsetCounter = tempTIME_WE_PUSH_BACK_AFTER_PAUSE;
+                    offsetCounter = TIME_WE_PUSH_BACK_AFTER_PAUSE - musicSource.time;
                     introToTrack = true;
                     musicSource.time = 0;
                 }
