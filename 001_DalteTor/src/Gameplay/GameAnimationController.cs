@@ -400,36 +400,36 @@ namespace Gameplay
 		/// Builds state hashes as layer prefix + style + "." + state name, e.g.
 		/// "punchState_Retro.Jab_Right"; these must match the Animator's layer and state names.
 		/// </summary>
-		private void SetAllTheInts(string punchType)
+		private void SetAllTheInts(string style)
 		{
-			jabRightState = Animator.StringToHash("punchState" + punchType + ".Jab_Right");
-			jabRightStateAlt = Animator.StringToHash("punchState" + punchType + ".Jab_Right 0");
-			jabLeftState = Animator.StringToHash("punchState" + punchType + ".Jab_Left");
-			jabLeftStateAlt = Animator.StringToHash("punchState" + punchType + ".Jab_Left 0");
+			jabRightState = Animator.StringToHash("punchState" + style + ".Jab_Right");
+			jabRightStateAlt = Animator.StringToHash("punchState" + style + ".Jab_Right 0");
+			jabLeftState = Animator.StringToHash("punchState" + style + ".Jab_Left");
+			jabLeftStateAlt = Animator.StringToHash("punchState" + style + ".Jab_Left 0");
 			
-			hookRightState = Animator.StringToHash("punchState" + punchType + ".Hook_Right");
-			hookRightStateAlt = Animator.StringToHash("punchState" + punchType + ".Hook_Right 0");
-			hookLeftState = Animator.StringToHash("punchState" + punchType + ".Hook_Left");
-			hookLeftStateAlt = Animator.StringToHash("punchState" + punchType + ".Hook_Left 0");
+			hookRightState = Animator.StringToHash("punchState" + style + ".Hook_Right");
+			hookRightStateAlt = Animator.StringToHash("punchState" + style + ".Hook_Right 0");
+			hookLeftState = Animator.StringToHash("punchState" + style + ".Hook_Left");
+			hookLeftStateAlt = Animator.StringToHash("punchState" + style + ".Hook_Left 0");
 			
-			uppercutRightState = Animator.StringToHash("punchState" + punchType + ".UpperCut_Right");
-			uppercutRightStateAlt = Animator.StringToHash("punchState" + punchType + ".UpperCut_Right 0");
-			uppercutLeftState = Animator.StringToHash("punchState" + punchType + ".UpperCut_Left");
-			uppercutLeftStateAlt = Animator.StringToHash("punchState" + punchType + ".UpperCut_Left 0");
+			uppercutRightState = Animator.StringToHash("punchState" + style + ".UpperCut_Right");
+			uppercutRightStateAlt = Animator.StringToHash("punchState" + style + ".UpperCut_Right 0");
+			uppercutLeftState = Animator.StringToHash("punchState" + style + ".UpperCut_Left");
+			uppercutLeftStateAlt = Animator.StringToHash("punchState" + style + ".UpperCut_Left 0");
 			
-			dodgeLeftState = Animator.StringToHash("DodgeState" + punchType + ".Dodge Left");
-			dodgeRightState = Animator.StringToHash("DodgeState" + punchType + ".Dodge Right");
+			dodgeLeftState = Animator.StringToHash("DodgeState" + style + ".Dodge Left");
+			dodgeRightState = Animator.StringToHash("DodgeState" + style + ".Dodge Right");
 			
-			idleBlendState = Animator.StringToHash("idleState" + punchType + ".IdleBlend");
-			defaultIdleState = Animator.StringToHash("idleState" + punchType + ".Idle_NotReady");
+			idleBlendState = Animator.StringToHash("idleState" + style + ".IdleBlend");
+			defaultIdleState = Animator.StringToHash("idleState" + style + ".Idle_NotReady");
 			
 			// Post game
-			victoryState = Animator.StringToHash("postGameState" + punchType + ".Victory");
-			lossState = Animator.StringToHash("postGameState" + punchType + ".Loss");
+			victoryState = Animator.StringToHash("postGameState" + style + ".Victory");
+			lossState = Animator.StringToHash("postGameState" + style + ".Loss");
 			
 			// Golden glove
-			goldenGlove1State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove_1");
-			goldenGlove2State = Animator.StringToHash("punchState" + punchType + ".GoldenGlove_2");
+			goldenGlove1State = Animator.StringToHash("punchState" + style + ".GoldenGlove_1");
+			goldenGlove2State = Animator.StringToHash("punchState" + style + ".GoldenGlove_2");
 		}
 		
 		public void SetWaitingPose(bool iswaiting)
