@@ -97,14 +97,14 @@ public class MenuScreenBase : MonoBehaviour
         }
         if (!closeButton)
         {
-            UISelectableBox closeButton1 = GUIHelper.FindWidgetByName<UISelectableBox>(transform, "ExitButton");
-            if (closeButton1 != null)
+            UISelectableBox exitButton = GUIHelper.FindWidgetByName<UISelectableBox>(transform, "ExitButton");
+            if (exitButton != null)
             {
-                closeButton1.gameObject.SetActive(false);
+                exitButton.gameObject.SetActive(false);
 
                 if (selectionCursor != null)
                 {
-                    selectionCursor.UnregisterContainer(closeButton1);
+                    selectionCursor.UnregisterContainer(exitButton);
                 }
             }
         }
