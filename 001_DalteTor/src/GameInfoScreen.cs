@@ -19,7 +19,7 @@ public class GameInfoScreen : MenuScreenBase
     private bool scrollCreditsScreen = false;
     private bool scrollFAQScreen = false;
     
-    private float achievementScrollStartY;
+    private float faqScrollStartY;
 
     /// <summary>
     /// Scroll rate in panel units per second. It is multiplied by Time.deltaTime so the speed does
@@ -70,7 +70,7 @@ public class GameInfoScreen : MenuScreenBase
         faqDragPanel = GUIHelper.FindWidgetByName<UIDraggablePanel>(this.transform, "FAQScreenParent/ScrollPanel");
         creditsDragPanel = GUIHelper.FindWidgetByName<UIDraggablePanel>(this.transform, "CreditsScrollPanel");
         // The FAQ panel's starting height is the limit ScrollUp will not move it below.
-        achievementScrollStartY = faqDragPanel.transform.localPosition.y;
+        faqScrollStartY = faqDragPanel.transform.localPosition.y;
     }
 
     private void Update()
@@ -172,7 +172,7 @@ public class GameInfoScreen : MenuScreenBase
         {
             Vector3 currentPosition = faqDragPanel.transform.localPosition;
             currentPosition.y -= scrollSpeed * Time.deltaTime;
-            if( currentPosition.y > achievementScrollStartY )
+            if( currentPosition.y > faqScrollStartY )
             {
                 faqDragPanel.MoveRelative( new Vector3(0.0f, -scrollSpeed * Time.deltaTime, 0.0f));
             }
