@@ -183,9 +183,9 @@ public class ProfileStatsScreen : MenuScreenBase {
 		if (achievementsButtonBox != null) {
 			achievementsButtonBox.OnPressed += this.OnChangeTab;
 		}
-		UISelectableBox profileSelectButtonBox = this.FindWidgetByName<UISelectableBox>(this.transform, "ProfileStatsTab");
-		if (profileSelectButtonBox != null) {
-			profileSelectButtonBox.OnPressed += this.OnChangeTab;
+		UISelectableBox profileStatsButtonBox = this.FindWidgetByName<UISelectableBox>(this.transform, "ProfileStatsTab");
+		if (profileStatsButtonBox != null) {
+			profileStatsButtonBox.OnPressed += this.OnChangeTab;
 		}
 		if (selectionCursor != null) {
 			// Only the achievements box is registered with the cursor; a null box is passed when
