@@ -6,11 +6,11 @@ public class TrackScreenDataProvider : VerticalScreenDataProvider
 	
 	public override List<VerticalMenuItem> GetItems ()
 	{
-		VerticalMenuItem makeItFunkyMenuItem = new VerticalMenuItem("Dub FX - Made");
+		VerticalMenuItem madeMenuItem = new VerticalMenuItem("Dub FX - Made");
 		// Throws NullReferenceException if there is no active profile.
 		ProfileTrack trackData = Singleton<ProfileManager>.Instance.ActiveProfile.GetTrackByIDString("DUB_FX_MADE");
-		UpdateItem(makeItFunkyMenuItem, trackData);
-		menuItems.Add(makeItFunkyMenuItem);
+		UpdateItem(madeMenuItem, trackData);
+		menuItems.Add(madeMenuItem);
 		
 		return menuItems;
 	}
