@@ -164,7 +164,7 @@ public class TrackDataProvider
         trackItem.BestScoreAcrossProfiles = 0;
         trackItem.BestPlayerAcrossProfiles = string.Empty;
         // Expects exactly four profile slots, each of which returns a track for this ID.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Singleton<ProfileManager>.Instance.MaxProfiles; i++)
         {
             Profile profile = Singleton<ProfileManager>.Instance.GetProfile(i);
             ProfileTrack profileTrack = profile.GetTrackByIDString(trackIDString);
