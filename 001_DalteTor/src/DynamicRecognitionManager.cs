@@ -378,8 +378,6 @@ public class DynamicRecognitionManager : MonoBehaviour {
                 inactiveBack -= Time.deltaTime;
             }
             else {
-                float double_shoulder_width_in_w = GestureUtils.CalculateShoulderWidthInW(this.jointProvider);
-
                 // The back pose is the left hand, elbow and shoulder all at about the same height,
                 // within 0.1 of each other in y, which is a left arm held out level.
                 if (MathUtil.Approx(jointProvider.LeftHand.Position2D.y, jointProvider.LeftElbow.Position2D.y, 0.1f))

@@ -14,8 +14,6 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
 		public FragmentRecognitionState Evaluate(SkeletonJointProvider jointProvider) {
 			
 			// Left hand must stay further left than left shoulder
-            float shoulderWidth = GestureUtils.CalculateShoulderWidthInW(jointProvider);
-
 			// Every failure or break in the pose calls Init so the hold count starts over next
 			// time.
 			if (jointProvider.LeftHand.Position2D.x > jointProvider.LeftShoulder.Position2D.x) {

@@ -49,7 +49,6 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
 			}
 			
 			float distanceYLeftElbowHand = Math.Abs(leftHandPosition.y - jointProvider.LeftElbow.Position2D.y);
-			float distanceXLeftElbowHand = Math.Abs(leftHandPosition.x - jointProvider.LeftElbow.Position2D.x);
 			// Left hand is further right than left joint (to throw the hook)
 		    if (leftHandPosition.x > jointProvider.LeftElbow.Position2D.x) {
 				// Left hand is furthest right than head

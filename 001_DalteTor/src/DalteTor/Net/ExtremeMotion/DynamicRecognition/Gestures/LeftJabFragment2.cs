@@ -60,10 +60,6 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
                 }
             }
 
-            float distanceX = 0.1f * GestureUtils.CalculateShoulderWidthInW(jointProvider);
-            float distanceXHandHead = Math.Abs(jointProvider.LeftHand.Position2D.x - jointProvider.Head.Position2D.x);
-            float distanceYHandHead = Math.Abs(jointProvider.LeftHand.Position2D.y - jointProvider.Head.Position2D.y);
-
             //reverse highjab
             if (
                 jointProvider.LeftHand.Position2D.y < jointProvider.LeftElbow.Position2D.y)

@@ -53,7 +53,6 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
             }
 
             float differenceInAbsoluteEltowandHandEditedY = Math.Abs(posRight.y - jointProvider.RightElbow.Position2D.y);
-            float differenceInAbsoluteEltowandHandEditedX = Math.Abs(posRight.x - jointProvider.RightElbow.Position2D.x);
 
             // The right hand must be to the left of the right elbow
             if (posRight.x < jointProvider.RightElbow.Position2D.x)
