@@ -52,14 +52,14 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
                 return FragmentRecognitionState.Failed;
             }
 
-            float differenceInAbsoluteEltowandHandEditedY = Math.Abs(posRight.y - jointProvider.RightElbow.Position2D.y);
+            float differenceInAbsoluteElbowAndHandEditedY = Math.Abs(posRight.y - jointProvider.RightElbow.Position2D.y);
 
             // The right hand must be to the left of the right elbow
             if (posRight.x < jointProvider.RightElbow.Position2D.x)
             {
                 // The right hand must be to the left of the head and level with the elbow
                 if (posRight.x < jointProvider.Head.Position2D.x
-                    && differenceInAbsoluteEltowandHandEditedY < 0.15f * GestureUtils.CalculateShoulderWidthInW(jointProvider))
+                    && differenceInAbsoluteElbowAndHandEditedY < 0.15f * GestureUtils.CalculateShoulderWidthInW(jointProvider))
                 {
                     // The count only grows on consecutive matching frames, because every other
                     // path reaches the Init below.
