@@ -40,15 +40,15 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures
 
             // The tolerance scales with the player's shoulder width, so it keeps working as the
             // player moves nearer or farther.
-            float closeShoulderConstantInMilimeters = DynamicRecognitionManager.CLOSE_SHOULDER_CONSTANT * GestureUtils.CalculateShoulderWidthInW(jointProvider);
+            float closeShoulderConstantInW = DynamicRecognitionManager.CLOSE_SHOULDER_CONSTANT * GestureUtils.CalculateShoulderWidthInW(jointProvider);
 
             float differenceInAbsoluteElbowAndHandEditedY = Math.Abs(jointProvider.RightHand.Position2D.y - jointProvider.RightElbow.Position2D.y);
             float differenceInAbsoluteElbowAndHandEditedX = Math.Abs(jointProvider.RightHand.Position2D.x - jointProvider.RightElbow.Position2D.x);
 
             // Both the x and y gaps between hand and elbow must be within the tolerance. A fist
             // pointed at the camera keeps the two close on screen.
-            if (differenceInAbsoluteElbowAndHandEditedY <= closeShoulderConstantInMilimeters
-                && differenceInAbsoluteElbowAndHandEditedX <= closeShoulderConstantInMilimeters)
+            if (differenceInAbsoluteElbowAndHandEditedY <= closeShoulderConstantInW
+                && differenceInAbsoluteElbowAndHandEditedX <= closeShoulderConstantInW)
             {
                 // shoulders are almost in the same horizintal plane, but if one hand is found witn the same x position any y difference will give a falls negative which is wrong so we ignore for atleast some time.
                 if (MathUtil.Approx(jointProvider.RightElbow.Position2D.y, jointProvider.RightShoulder.Position2D.y, GestureUtils.CalculateShoulderWidthInW(jointProvider) * 0.4f))
