@@ -9,7 +9,7 @@ public class GestureUtils {
 	/// thresholds follow how far the player stands from the camera.
 	/// </summary>
 	public static float CalculateShoulderWidthInW(SkeletonJointProvider jointProvider){
-		return (float)Math.Abs(jointProvider.RightShoulder.Position2D.x-jointProvider.LeftShoulder.Position2D.x);
+		return Math.Abs(jointProvider.RightShoulder.Position2D.x-jointProvider.LeftShoulder.Position2D.x);
 	}
 	
 	public static float CalcDistanceInPixels(JointFrameInfo joint1,JointFrameInfo joint2){
