@@ -278,7 +278,7 @@ public class PunchRecognitionUnitTests : SkeletonJointProvider
             case BeatAction.RightUppercut:
                 currentBeatAction = BeatAction.LeftJab;
                 int targetNumer = (int)targetBeatAction;
-                if (targetNumer >= 6)
+                if (targetNumer >= (int)BeatAction.RightUppercut)
                 {
                     TestsFinished();
 
