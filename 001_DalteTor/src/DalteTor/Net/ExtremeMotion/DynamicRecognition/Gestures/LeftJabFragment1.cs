@@ -33,7 +33,7 @@ namespace DalteTor.Net.ExtremeMotion.DynamicRecognition.Gestures {
                 DynamicRecognitionManager.RETURN_TEXT = "F";
                 return FragmentRecognitionState.Failed;
 			}
-			// Left arm is quite horizontal
+			// Left forearm is quite vertical
 			if (jointProvider.LeftElbow.Position2D.y - jointProvider.LeftHand.Position2D.y > ForearmLength * 0.9) {
 				return FragmentRecognitionState.Completed;
 			} else {
